@@ -1,0 +1,7 @@
+/// <summary>
+/// Adds nothing to Character; behaviour comes from the base class and prefab.
+/// </summary>
+public class Chara_12 : Character
+{
+	
+}
