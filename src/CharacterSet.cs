@@ -92,6 +92,12 @@ public class CharacterSet : NetworkBehaviour {
     private bool Blow01Flg;
     [SyncVar]
     public int isBlow02; //Server NPC用Lose判定
+    //! UNetが[SyncVar] isBlow02 から生成するプロパティ
+    public int NetworkisBlow02
+    {
+        get { return isBlow02; }
+        set { SetSyncVar(value, ref isBlow02, 4u); }
+    }
     private bool Blow02Flg;
 
     private float MarginTime;  //ローカル開始に誤差がある際の調整用（遅延分）
