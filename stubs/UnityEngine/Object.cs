@@ -212,13 +212,14 @@ namespace UnityEngine
 
         static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
         {
+            if (from is Behaviour behaviour) ((Behaviour)to).enabled = behaviour.enabled;
             bool engineType = from.GetType().Assembly == typeof(Object).Assembly;
             for (Type t = from.GetType(); t != null && !engineBases.Contains(t); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    bool serialized = (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsNotSerialized && !f.IsInitOnly;
+                    bool serialized = (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute)) && !f.IsInitOnly;
                     bool engineField = t.Assembly == typeof(Object).Assembly;
-                    if (engineField ? (engineType && !f.IsDefined(typeof(NonSerializedAttribute))) : serialized)
+                    if (engineField ? engineType && !f.IsDefined(typeof(NonSerializedAttribute)) : serialized)
                         f.SetValue(to, Remap(f.GetValue(from), map));
                 }
         }

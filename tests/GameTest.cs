@@ -1,0 +1,59 @@
+// Starts the game as the host does, with PlayerPrefs in memory, and runs its frames at once.
+using System;
+using System.IO;
+using System.Linq;
+using Host;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class GameTest : IDisposable
+{
+    readonly TextWriter console = Console.Out;
+    protected readonly StringWriter Output = new StringWriter();
+
+    protected GameTest()
+    {
+        Console.SetOut(Output);
+        Player.Reset();
+    }
+
+    public void Dispose()
+    {
+        Console.SetOut(console);
+        Player.Reset();
+    }
+
+    /// <summary>Starts the game at Cregit, as a start of the host does.</summary>
+    protected void Start()
+    {
+        Game.Boot();
+    }
+
+    /// <summary>Runs the frames of that many seconds of game time.</summary>
+    protected static void Wait(double seconds)
+    {
+        Player.Step((int)Math.Round(seconds / Time.fixedDeltaTime));
+    }
+
+    protected static GameObject Find(string name)
+    {
+        return Player.Objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+    }
+
+    protected static T Find<T>(string name) where T : Component
+    {
+        return Find(name).GetComponent<T>();
+    }
+
+    protected static _GLOBAL Global { get { return GameObject.FindGameObjectWithTag("_GLOBAL").GetComponent<_GLOBAL>(); } }
+
+    /// <summary>From the start to the title screen with its buttons shown.</summary>
+    protected void StartToTitle()
+    {
+        Start();
+        Wait(6);
+        Assert.Equal("Title", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+    }
+}
