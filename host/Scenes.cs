@@ -12,6 +12,10 @@ namespace Host
             SceneManager.Register("Cregit", Cregit);
             SceneManager.Register("Title", Title);
             SceneManager.Register("Menu", Menu);
+            foreach (string later in new[] { "AnySel", "Story", "Book", "Battle" })
+            {
+                SceneManager.Register(later, Placeholder);
+            }
         }
 
         static void Camera()
@@ -86,10 +90,20 @@ namespace Host
             }
         }
 
-        static void Menu()
+        /// <summary>A scene that a later issue fills: its camera and main object.</summary>
+        static void Placeholder()
         {
             Camera();
-            Make.Obj("Menu", tag: "MainCS");
+            Make.Obj(SceneManager.GetActiveScene().name, tag: "MainCS");
+        }
+
+        /// <summary>The button sound that BtnAudioSource sets to the saved SE volume.</summary>
+        static GameObject ButtonSound()
+        {
+            GameObject sound = Make.Obj("BtnAudioSource");
+            sound.Add<AudioSource>(a => a.clip = new AudioClip("se_button"));
+            sound.Add<BtnAudioSource>();
+            return sound;
         }
     }
 }

@@ -54,6 +54,24 @@ public abstract class GameTest : IDisposable
     {
         Start();
         Wait(6);
-        Assert.Equal("Title", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Equal("Title", Scene);
+    }
+
+    /// <summary>From the start through the title to the menu.</summary>
+    protected void StartToMenu()
+    {
+        StartToTitle();
+        Assert.True(Game.Tap("Btn_Next"));
+        Wait(1.5);
+        Assert.Equal("Menu", Scene);
+    }
+
+    protected static string Scene { get { return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name; } }
+
+    /// <summary>Taps the button and lets its view fade.</summary>
+    protected static void Tap(string name)
+    {
+        Assert.True(Game.Tap(name), "no active button " + name);
+        Wait(0.2);
     }
 }

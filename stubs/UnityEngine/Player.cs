@@ -48,6 +48,10 @@ namespace UnityEngine
             objects.Clear(); pendingAwake.Clear(); pendingDestroy.Clear();
             Time.Reset(); Input.Reset(); SceneManager.Reset(); Resources.Reset(); PlayerPrefs.Reset();
             QuitRequested = false;
+            Application.version = "1.0";
+            Application.platform = RuntimePlatform.LinuxPlayer;
+            Screen.width = 1920;
+            Screen.height = 1080;
         }
 
         public static void Step(int frames = 1)
