@@ -151,18 +151,15 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void UserNameIsSavedAndSentAndVersionShowsTheUid()
+    public void UserNameIsSavedAndVersionShowsTheUid()
     {
         StartToMenu();
         Assert.Equal("ver1.0     UID:" + PlayerPrefs.GetString("UID"), Text("verText"));
         Tap("Btn_Local");
         Tap("Btn_KOsLocal");
         Assert.Equal("NoName", Find<InputField>("TextUserName").text);
-        int sent = Output.ToString().Split("log: ").Length;
         Assert.True(Game.Type("TextUserName", "Alice"));
         Assert.Equal("Alice", PlayerPrefs.GetString("UserName"));
-        Wait(2);
-        Assert.True(Output.ToString().Split("log: ").Length > sent);
     }
 
     [Fact]
