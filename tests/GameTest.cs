@@ -10,6 +10,30 @@ using Xunit;
 
 public abstract class GameTest : IDisposable
 {
+    /// <summary>The stand-in web server, in this process; the game reaches it through http_proxy.</summary>
+    protected static Microsoft.AspNetCore.Builder.WebApplication Server;
+    protected static string ServerUrl;
+
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void StartServer()
+    {
+        Server = GameServer.Start("http://127.0.0.1:0");
+        ServerUrl = Server.Urls.First();
+        Environment.SetEnvironmentVariable("http_proxy", ServerUrl);
+    }
+
+    /// <summary>Runs frames in real time until the condition holds, for what a web request waits on.</summary>
+    protected static void WaitUntil(Func<bool> condition, double seconds = 10)
+    {
+        System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+        while (!condition())
+        {
+            Assert.True(clock.Elapsed.TotalSeconds < seconds, "timed out");
+            Player.Step();
+            System.Threading.Thread.Sleep(5);
+        }
+    }
+
     readonly TextWriter console = Console.Out;
     protected readonly StringWriter Output = new StringWriter();
 

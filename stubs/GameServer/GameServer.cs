@@ -1,0 +1,95 @@
+// Stand-in for the game's web servers (game-server.example, app-server.example): it keeps each
+// user's latest fields by uid, logs every request, and answers the maintenance and app-version
+// checks. The game reaches it through the standard http_proxy setting. Not the real servers; see
+// README.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.Hosting;
+using Microsoft.Extensions.Logging;
+
+public static class GameServer
+{
+    /// <summary>The maintenance message to report; null reports none.</summary>
+    public static string Maintenance;
+    /// <summary>The newest app version by device (iOS, Android, WebGL, PC).</summary>
+    public static readonly ConcurrentDictionary<string, string> AppVersions = new ConcurrentDictionary<string, string>();
+    /// <summary>Each user's latest fields, by uid.</summary>
+    public static readonly ConcurrentDictionary<string, Dictionary<string, string>> Users = new ConcurrentDictionary<string, Dictionary<string, string>>();
+
+    static readonly string[] userData = { "create_userdata.php", "update_user_basic.php", "update_user_local.php", "update_user_online.php" };
+
+    public static int Main(string[] args)
+    {
+        string url = "http://127.0.0.1:8765";
+        foreach (string arg in args)
+        {
+            int eq = arg.IndexOf('=');
+            string name = eq < 0 ? arg : arg.Substring(0, eq), value = eq < 0 ? "" : arg.Substring(eq + 1);
+            if (name == "url") url = value;
+            else if (name == "maintenance") Maintenance = value;
+            else if (name.StartsWith("appver.")) AppVersions[name.Substring(7)] = value;
+            else { Console.Error.WriteLine("unknown setting: " + arg); return 2; }
+        }
+        Start(url).WaitForShutdown();
+        return 0;
+    }
+
+    /// <summary>Starts answering on the given loopback address.</summary>
+    public static WebApplication Start(string url)
+    {
+        WebApplicationBuilder builder = WebApplication.CreateBuilder();
+        builder.Logging.ClearProviders();
+        builder.WebHost.UseUrls(url);
+        WebApplication app = builder.Build();
+        app.Run(Answer);
+        app.StartAsync().Wait();
+        Console.WriteLine("game server: listening on " + url);
+        return app;
+    }
+
+    static async Task Answer(HttpContext context)
+    {
+        HttpRequest request = context.Request;
+        Dictionary<string, string> fields = request.HasFormContentType
+            ? (await request.ReadFormAsync()).ToDictionary(f => f.Key, f => f.Value.ToString())
+            : new Dictionary<string, string>();
+        string page = request.Path.Value.Substring(request.Path.Value.LastIndexOf('/') + 1);
+        Console.WriteLine("game server: " + request.Method + " " + request.Host + request.Path + request.QueryString + " "
+            + string.Join("&", fields.Select(f => f.Key + "=" + f.Value)));
+
+        if (userData.Contains(page) && fields.TryGetValue("uid", out string uid))
+        {
+            Users.AddOrUpdate(uid, _ => new Dictionary<string, string>(fields), (_, user) =>
+            {
+                lock (user) foreach (KeyValuePair<string, string> f in fields) user[f.Key] = f.Value;
+                return user;
+            });
+            await context.Response.WriteAsync("1");
+        }
+        else if (page == "check_maintenance.php")
+        {
+            await context.Response.WriteAsync(string.IsNullOrEmpty(Maintenance) ? "0" : Maintenance);
+        }
+        else if (page == "check_appver.php")
+        {
+            string device = request.Query["device"], version = request.Query["ver"];
+            bool newer = AppVersions.TryGetValue(device ?? "", out string latest) && Newer(latest, version);
+            await context.Response.WriteAsync(newer ? "update " + latest : "0");
+        }
+        else
+        {
+            context.Response.StatusCode = 404;
+        }
+    }
+
+    static bool Newer(string latest, string version)
+    {
+        return Version.TryParse(latest, out Version a) && Version.TryParse(version, out Version b) ? a > b : string.CompareOrdinal(latest, version) > 0;
+    }
+}
