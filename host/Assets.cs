@@ -19,6 +19,7 @@ namespace Host
             Global.Add<ServerDB>();
             Global.Add<AudioSource>(a => a.loop = true);
 
+            Data.Register();
             foreach (string bgm in new[] { "Title", "AnySel", "Story", "Book", "ED" })
             {
                 Resources.Register("Audio/" + bgm, new AudioClip(bgm));

@@ -39,9 +39,13 @@ namespace Host
             }
         }
 
+        /// <summary>The active object NAME; NAME#N is the Nth of several with that name.</summary>
         static GameObject Active(string name)
         {
-            return Player.Objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+            int hash = name.LastIndexOf('#'), nth;
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out nth)) name = name.Substring(0, hash);
+            else nth = 1;
+            return Player.Objects.Where(g => g.name == name && g.activeInHierarchy).Skip(nth - 1).FirstOrDefault();
         }
 
         /// <summary>Presses the button of the active object NAME.</summary>

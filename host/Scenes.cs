@@ -12,7 +12,8 @@ namespace Host
             SceneManager.Register("Cregit", Cregit);
             SceneManager.Register("Title", Title);
             SceneManager.Register("Menu", Menu);
-            foreach (string later in new[] { "AnySel", "Story", "Book", "Battle" })
+            SceneManager.Register("AnySel", AnySel);
+            foreach (string later in new[] { "Story", "Book", "Battle" })
             {
                 SceneManager.Register(later, Placeholder);
             }

@@ -31,7 +31,7 @@ public class _GLOBAL : MonoBehaviour
     public int PlayerSide = 1;
     //! 1:CPU対戦 2:エンドレス
     public int GameMode = 1;
-    public int CPULv;
+    public int CPULv = 2;
     public GameObject Player01Chara;
     public GameObject Player02Chara;
     public bool FlgRandomP01;

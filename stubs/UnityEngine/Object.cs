@@ -76,14 +76,13 @@ namespace UnityEngine
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
         public Component GetComponent(Type type) { return components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c)); }
         public T[] GetComponents<T>() { return components.Where(c => !c.destroyed).OfType<T>().ToArray(); }
+        /// <summary>This object's component, else the first in its active children, depth first.</summary>
         public T GetComponentInChildren<T>()
         {
-            foreach (GameObject g in transform.Subtree())
-                if (g == this || g.activeInHierarchy)
-                {
-                    T c = g.GetComponent<T>();
-                    if (c as Component) return c;
-                }
+            T c = GetComponent<T>();
+            if (c as Component) return c;
+            foreach (Transform child in transform.children)
+                if (child.gameObject.activeSelf && (c = child.gameObject.GetComponentInChildren<T>()) as Component) return c;
             return default(T);
         }
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
@@ -227,6 +226,7 @@ namespace UnityEngine
         static object Remap(object value, Dictionary<Object, Object> map)
         {
             if (value is Object o) return map.TryGetValue(o, out Object m) ? m : o;
+            if (value is Events.UnityEventBase) return Activator.CreateInstance(value.GetType());
             if (value is IList list && value.GetType().IsGenericType && !(value is Array))
             {
                 IList copy = (IList)Activator.CreateInstance(value.GetType());
