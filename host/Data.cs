@@ -34,6 +34,10 @@ namespace Host
             {
                 Units.Add(Character(unitNumbers[i].ToString("00") + "_Unit", unitNumbers[i], CharacterCount + i, 2, unitTypes[i], "Unit"));
             }
+            for (int i = 1; i <= CharacterCount; i++)
+            {
+                Resources.Register("C" + i.ToString("00") + "_Skill_obj", Skill(i));
+            }
             Stages.Add(Stage("Stage00", 0, Units[0], Units[1], Units[2], Units[3], Units[4]));
             Stages.Add(Stage("Stage01", 1, Units[0], Units[1], Units[2], Units[3], Units[4]));
             Stages.Add(Stage("Stage02", 2, Units[0], Units[1], Units[2], Units[5], Units[6]));
@@ -65,6 +69,106 @@ namespace Host
             }
             go.Add<Animator>();
             go.Add<AudioSource>(a => a.clip = new AudioClip(art + "_damage"));
+            go.Add<BoxCollider2D>(b => { b.isTrigger = true; b.size = ctype == 1 ? new Vector2(100, 160) : new Vector2(60, 80); });
+            go.Add<Rigidbody2D>(b => b.bodyType = RigidbodyType2D.Kinematic);
+            go.Add<UnityEngine.Networking.NetworkIdentity>();
+            c.MaxHP = ctype == 1 ? 5 : 2;
+            c.MoveSpeed = ctype == 1 ? 0 : 2;
+            c.AttackInterval = atype == 2 ? 1.5f : 1f;
+            c.AttackCount = 3;
+            c.DamagedTime = 0.3f;
+            c.AE01_DispStart = 0.2f;
+            c.SE01_Interval = 1f;
+            if (ctype == 2 && atype == 2)
+            {
+                c.AttackEffect01 = Effect("C" + number + "_Effect_Attack01", System.Type.GetType("C" + number + "_Effect_Attack01, Assembly-CSharp"), 1, 1, new Vector2(40, 20), new Vector2(30, 30));
+                c.AE01_DispTime = 3f;
+            }
+            else
+            {
+                c.AttackEffect01 = Effect(art + "_attack", typeof(AttackEffect), 1, 0, new Vector2(50, 0), new Vector2(60, 80));
+                c.AE01_DispTime = 0.3f;
+            }
+            if (ctype == 1)
+            {
+                go.Add<CPUSet>();
+                c.StoryAnim = StoryAnim(art);
+            }
+            return Player.MakePrefab(go);
+        }
+
+        /// <summary>An attack effect prefab: a trigger that hurts the other side's units and player.</summary>
+        public static GameObject Effect(string name, System.Type type, int damage, int etype, Vector2 start, Vector2 size)
+        {
+            GameObject go = Make.Picture(name, null, name.ToLower());
+            go.tag = "AttackEffect";
+            AttackEffect effect = (AttackEffect)go.AddComponent(type);
+            effect.Damage = damage;
+            effect.EType = etype;
+            effect.StartPos = start;
+            type.GetField("Speed")?.SetValue(effect, 5f);
+            go.Add<BoxCollider2D>(b => { b.isTrigger = true; b.size = size; });
+            go.Add<AudioSource>(a => a.clip = new AudioClip("se_" + name.ToLower()));
+            return Player.MakePrefab(go);
+        }
+
+        /// <summary>A player character's skill and special move, as CharacterSet.Awake loads them.</summary>
+        static GameObject Skill(int number)
+        {
+            string art = "chara" + number.ToString("00");
+            System.Type type = System.Type.GetType("C" + number.ToString("00") + "_Effect_Skill01, Assembly-CSharp");
+            GameObject effect = Effect(art + "_skill", type != null && type.IsSubclassOf(typeof(AttackEffect)) ? type : typeof(AttackEffect), 2, 0, new Vector2(200, 0), new Vector2(300, 200));
+            if (type != null && !type.IsSubclassOf(typeof(AttackEffect)))
+            {
+                effect.AddComponent(type);
+            }
+            if (effect.GetComponent<C07_Effect_Skill01>())
+            {
+                effect.GetComponent<C07_Effect_Skill01>().EType = 1;
+                effect.GetComponent<C07_Effect_Skill01>().Effect01 = Effect(art + "_skill_burst", typeof(C07_Effect_Skill01_02), 1, 0, Vector2.zero, new Vector2(150, 150));
+            }
+            if (effect.GetComponent<C08_Effect_Skill01>())
+            {
+                GameObject[] pieces = new GameObject[3];
+                for (int i = 0; i < 3; i++)
+                {
+                    pieces[i] = Effect(art + "_skill_piece" + (i + 1), typeof(C08_Effect_Skill01_02), 1, 0, Vector2.zero, new Vector2(40, 40));
+                    pieces[i].Add<Rigidbody2D>(b => b.gravityScale = 100);
+                }
+                effect.GetComponent<C08_Effect_Skill01>().Effect01 = pieces[0];
+                effect.GetComponent<C08_Effect_Skill01>().Effect02 = pieces[1];
+                effect.GetComponent<C08_Effect_Skill01>().Effect03 = pieces[2];
+            }
+            GameObject sub = Make.Picture(art + "_skill_sub", null, art + "_skill_sub");
+            sub.Add<AttackEffect>();
+
+            GameObject go = Make.Obj("C" + number.ToString("00") + "_Skill_obj");
+            go.Add<Skill>(k =>
+            {
+                k.SSkillEffect_F = Player.MakePrefab(Make.Picture(art + "_special_front", null, art + "_special_front"));
+                k.SSkillEffect_B = Player.MakePrefab(Make.Picture(art + "_special_back", null, art + "_special_back"));
+                k.SSkill_SE = new AudioClip(art + "_special");
+                k.SSE_DispStart = 1f;
+                k.SSE_DispEnd = 1.5f;
+                k.SkillEffect01 = effect;
+                k.SkillEffect01_Sub = Player.MakePrefab(sub);
+                k.Skill01_SE = new AudioClip(art + "_skill");
+                k.SkillPoint = 3;
+                k.SE01_DispStart = 0.3f;
+                k.SE01_DispTime = 2f;
+            });
+            return Player.MakePrefab(go);
+        }
+
+        /// <summary>The character as the story shows it: a pose a sprite.</summary>
+        static GameObject StoryAnim(string art)
+        {
+            GameObject go = Make.Picture(art + "_story", null, art + "_pose0");
+            go.Add<ChangeImage>(c =>
+            {
+                c.NotStart = true;
+                c.ImageList = new List<Sprite> { Make.Art(art + "_pose0"), Make.Art(art + "_pose1"), Make.Art(art + "_pose2") };
+            });
             return Player.MakePrefab(go);
         }
 

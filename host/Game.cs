@@ -13,6 +13,7 @@ namespace Host
         /// <summary>Registers the resources and scenes and loads the first scene, Cregit.</summary>
         public static void Boot()
         {
+            if (!LayerMask.Layers.Contains("Player01")) LayerMask.Layers.AddRange(new[] { "Player01", "Player02" });
             Assets.Register();
             Scenes.Register();
             SceneManager.LoadScene("Cregit");

@@ -13,7 +13,8 @@ namespace Host
             SceneManager.Register("Title", Title);
             SceneManager.Register("Menu", Menu);
             SceneManager.Register("AnySel", AnySel);
-            foreach (string later in new[] { "Story", "Book", "Battle" })
+            SceneManager.Register("Battle", Battle);
+            foreach (string later in new[] { "Story", "Book" })
             {
                 SceneManager.Register(later, Placeholder);
             }

@@ -3,36 +3,166 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The match on the Battle scene: the two players, the units of the stage, the battle clock and
-/// the result.
+/// The match on the Battle scene: places both players and the stage chosen before, starts the
+/// board, shows which units are on the field and the cut-ins, and ends the match with its result.
 /// </summary>
-public class Battle : MonoBehaviour
+public class Battle : MySceneManager
 {
+    //! ステージのユニット（ブロックの種類順）
     [SerializeField]
     public List<GameObject> UnitList = new List<GameObject>();
+    //! 場に出ているプレイヤー
     public GameObject Player01;
     public GameObject Player02;
-    //! 対戦開始からの時間
+    //! オンライン対戦の経過時間（召喚のずれの調整用）
     public float OnLineTime;
     //! 場に出ているユニットの数（種類別）
-    public int[] P01Unit = new int[5];
-    public int[] P02Unit = new int[5];
+    public int[] P01Unit;
+    public int[] P02Unit;
+    //! 結果とポーズで出すボタン
     public GameObject ViewResult;
     public GameObject Battle_CS_Btn;
+
+    public GameObject Puzzle;
+    //! ステージ背景を置く場所
+    public GameObject Stage;
+    //! プレイヤーの立ち位置（Player01側、Player02は左右反転）
+    public Vector2 PlayerPos = new Vector2(-780f, -180f);
+    //! 場に出ているユニットの表示（種類別）
+    [SerializeField]
+    public List<GameObject> P01UnitDisp = new List<GameObject>();
+    [SerializeField]
+    public List<GameObject> P02UnitDisp = new List<GameObject>();
+    public GameObject StartImage;
+    public GameObject CutIn;
+    //! 勝ち負けの表示 0:勝ち 1:負け
+    public GameObject ResultImage;
+
+    private bool FlgGameOver;
+
+    void Awake()
+    {
+        CreateGLOBAL();
+        _GLOBAL G = _GLOBAL.GetComponent<_GLOBAL>();
+
+        UnitList = G.UnitList;
+        P01Unit = new int[UnitList.Count];
+        P02Unit = new int[UnitList.Count];
+        Instantiate(G.SelectStage, Stage.transform);
+
+        //! ボードが動き出す前にプレイヤーを配置
+        Player01 = PlacePlayer(G.Player01Chara, 1);
+        Player02 = PlacePlayer(G.Player02Chara, -1);
+    }
+
+    private GameObject PlacePlayer(GameObject Chara, int PType)
+    {
+        GameObject P = Instantiate(Chara, new Vector2(PlayerPos.x * PType, PlayerPos.y), Quaternion.identity);
+        P.GetComponent<CharacterSet>().PType = PType;
+        P.GetComponent<CharacterSet>().FlgActive = true;
+        return P;
+    }
+
+    void Start()
+    {
+        for (int i = 0; i < UnitList.Count; i++)
+        {
+            P01UnitDisp[i].GetComponent<SpriteRenderer>().sprite = UnitList[i].GetComponent<CharacterSet>().ZThumbnai;
+            P02UnitDisp[i].GetComponent<SpriteRenderer>().sprite = UnitList[i].GetComponent<CharacterSet>().ZThumbnai;
+        }
+        StartCoroutine(BattleStart());
+    }
+
+    //! 開始の合図の後にボードを動かす
+    private IEnumerator BattleStart()
+    {
+        StartImage.GetComponent<ObjectControl>().FadeIn(StartImage, 0.2f);
+        yield return new WaitForSeconds(1.0f);
+        StartImage.GetComponent<ObjectControl>().FadeOut(StartImage, 0.2f);
+        Puzzle.GetComponent<Puzzle>().FlgActive = true;
+    }
+
+    void Update()
+    {
+        if (_GLOBAL.GetComponent<_GLOBAL>().OnLine)
+        {
+            OnLineTime += Time.deltaTime;
+        }
+    }
 
     //! ユニット表示の切り替え
     public void ChangeUnitDisp(int PType, int UIndex, bool Disp, bool Anim)
     {
+        GameObject UnitDisp = PType == 1 ? P01UnitDisp[UIndex] : P02UnitDisp[UIndex];
+        UnitDisp.SetActive(Disp);
+        if (Anim)
+        {
+            UnitDisp.GetComponent<Animator>().SetTrigger("Summon");
+        }
     }
 
-    //! 対戦終了
-    public void GameOver(int Ptype)
-    {
-    }
-
-    //! カットイン表示
+    //! カットインの後に必殺技、終わったらボードを再開
     public IEnumerator ShowCutIn(int Ptype)
     {
-        yield break;
+        Character Chara = (Ptype == 1 ? Player01 : Player02).GetComponent<Character>();
+        CutIn.GetComponent<SpriteRenderer>().sprite = Chara.CutIn;
+        CutIn.transform.localScale = new Vector2(Ptype, 1);
+        CutIn.GetComponent<ObjectControl>().FadeIn(CutIn, 0.2f);
+        yield return new WaitForSeconds(1.0f);
+        CutIn.GetComponent<ObjectControl>().FadeOut(CutIn, 0.2f);
+        Chara.SSkillAttack();
+        yield return new WaitForSeconds(Chara.SSE_DispStart);
+        if (!FlgGameOver)
+        {
+            Puzzle.GetComponent<Puzzle>().FlgActive = true;
+        }
+    }
+
+    //! 対戦終了 Ptype:負けた側
+    public void GameOver(int Ptype)
+    {
+        if (FlgGameOver)
+        {
+            return;
+        }
+        FlgGameOver = true;
+        _GLOBAL G = _GLOBAL.GetComponent<_GLOBAL>();
+        Puzzle P = Puzzle.GetComponent<Puzzle>();
+        bool Win = Ptype != G.PlayerSide;
+
+        (Ptype == 1 ? Player02 : Player01).GetComponent<Animator>().SetBool("Win", true);
+        (Ptype == 1 ? Player01 : Player02).GetComponent<Animator>().SetBool("Lose", true);
+        //! 負けた側のユニットは倒れる
+        foreach (Transform Unit in P.AllUnits.transform)
+        {
+            if (Unit.GetComponent<CharacterSet>() && Unit.GetComponent<CharacterSet>().PType == Ptype)
+            {
+                Unit.GetComponent<CharacterSet>().NetworkisBlow02 = 1;
+            }
+        }
+
+        ResultImage.GetComponent<ChangeImage>().ChangeSpriteImage(Win ? 0 : 1);
+        ResultImage.SetActive(true);
+        ViewResult.SetActive(true);
+
+        //! ローカル対戦の成績
+        int CIndex = (G.PlayerSide == 1 ? Player01 : Player02).GetComponent<CharacterSet>().CIndex;
+        PlayerPrefs.SetInt(Win ? "L_WinGame" : "L_LoseGame", PlayerPrefs.GetInt(Win ? "L_WinGame" : "L_LoseGame") + 1);
+        PlayerPrefs.SetInt("L_UseC0" + (CIndex + 1), PlayerPrefs.GetInt("L_UseC0" + (CIndex + 1)) + 1);
+        G.GetComponent<ServerDB>().Update_user_local(G.PlayerSide, CIndex, G.SelectStage.GetComponent<StageSet>().StageIndex, P.KoUnit, UnitList);
+    }
+
+    //! メニューへ（ポーズ中でも時間を戻す）
+    public void TapMenuBtn()
+    {
+        Time.timeScale = 1f;
+        ChangeScene("Menu");
+    }
+
+    //! キャラクター選択へ
+    public void TapCharaSelectBtn()
+    {
+        Time.timeScale = 1f;
+        ChangeScene("AnySel");
     }
 }

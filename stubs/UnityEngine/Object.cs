@@ -90,6 +90,7 @@ namespace UnityEngine
         {
             Component c = (Component)Activator.CreateInstance(type, true);
             c.go = this;
+            Cloner.FillSerialized(c);
             components.Add(c);
             Player.Added(c);
             return c;
@@ -205,6 +206,21 @@ namespace UnityEngine
                 CopyTree(child.gameObject, map).transform.SetParent(copy.transform, false);
             foreach (Component c in copy.components) Player.Added(c);
             return copy;
+        }
+
+        /// <summary>As the engine's serialization does, a script's serialized lists, arrays and strings
+        /// are never null.</summary>
+        public static void FillSerialized(Component c)
+        {
+            if (c.GetType().Assembly == typeof(Object).Assembly) return;
+            for (Type t = c.GetType(); t != null && !engineBases.Contains(t); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsInitOnly || f.GetValue(c) != null) continue;
+                    if (f.FieldType == typeof(string)) f.SetValue(c, "");
+                    else if (f.FieldType.IsArray) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+                    else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(f.FieldType));
+                }
         }
 
         static readonly Type[] engineBases = { typeof(Object), typeof(Component), typeof(Behaviour), typeof(MonoBehaviour) };

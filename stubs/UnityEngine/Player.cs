@@ -17,8 +17,6 @@ namespace UnityEngine
         static readonly List<Component> pendingAwake = new List<Component>();
         static readonly List<KeyValuePair<Object, double>> pendingDestroy = new List<KeyValuePair<Object, double>>();
         static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
-        internal static Action<GameObject> Leaving = delegate { };
-        internal static Action Simulate = delegate { };
 
         /// <summary>Set by Application.Quit.</summary>
         public static bool QuitRequested { get; internal set; }
@@ -46,7 +44,7 @@ namespace UnityEngine
         {
             foreach (GameObject g in objects.ToList()) g.destroyed = true;
             objects.Clear(); pendingAwake.Clear(); pendingDestroy.Clear();
-            Time.Reset(); Input.Reset(); SceneManager.Reset(); Resources.Reset(); PlayerPrefs.Reset();
+            Time.Reset(); Input.Reset(); Physics2D.Reset(); SceneManager.Reset(); Resources.Reset(); PlayerPrefs.Reset();
             QuitRequested = false;
             Application.version = "1.0";
             Application.platform = RuntimePlatform.LinuxPlayer;
@@ -76,7 +74,7 @@ namespace UnityEngine
                     }
             }
             Run("FixedUpdate");
-            Simulate();
+            Physics2D.Simulate();
             Run("Update");
             foreach (MonoBehaviour b in Behaviours())
                 foreach (Coroutine co in b.coroutines.ToList())
@@ -150,7 +148,7 @@ namespace UnityEngine
                 }
                 else
                 {
-                    Leaving(g);
+                    Physics2D.Leave(g, null);
                     foreach (MonoBehaviour b in g.components.OfType<MonoBehaviour>().ToList())
                     {
                         b.StopAllCoroutines();
@@ -171,15 +169,16 @@ namespace UnityEngine
             if (obj is null || obj.destroyed) return;
             if (obj is Component c)
             {
+                if (c is Collider2D) Physics2D.Leave(c.go, c);
                 c.destroyed = true;
                 c.go.components.Remove(c);
                 if (c is MonoBehaviour b) { b.StopAllCoroutines(); if (b.awoken) Send(b, "OnDestroy"); }
                 return;
             }
             if (!(obj is GameObject go)) { obj.destroyed = true; return; }
-            if (go.activeInHierarchy) Leaving(go);
             foreach (GameObject g in go.transform.Subtree().Reverse().ToList())
             {
+                Physics2D.Leave(g, null);
                 foreach (Component comp in g.components.ToList())
                 {
                     if (comp is MonoBehaviour b) { b.StopAllCoroutines(); if (b.awoken) Send(b, "OnDestroy"); }
