@@ -28,6 +28,17 @@ namespace Host
                 Characters.Add(Character(i.ToString("00") + "_Chara", i, i - 1, 1, 1 + (i - 1) % 3, "Player"));
             }
             EndlessChara = Character("00_Endless", 0, CharacterCount, 1, 2, "Player");
+            CharacterSet endless = EndlessChara.GetComponent<CharacterSet>();
+            endless.MaxHP = 9999;
+            Skill skill = Skill(0).GetComponent<Skill>();
+            endless.SSkillEffect_F = skill.SSkillEffect_F;
+            endless.SSkillEffect_B = skill.SSkillEffect_B;
+            endless.SkillEffect01 = skill.SkillEffect01;
+            endless.SkillEffect01_Sub = skill.SkillEffect01_Sub;
+            endless.Skill01_SE = skill.Skill01_SE;
+            endless.SkillPoint = skill.SkillPoint;
+            endless.SE01_DispStart = skill.SE01_DispStart;
+            endless.SE01_DispTime = skill.SE01_DispTime;
             int[] unitNumbers = { 9, 10, 11, 21, 22, 23, 24 };
             int[] unitTypes = { 1, 1, 3, 2, 2, 2, 2 };
             for (int i = 0; i < unitNumbers.Length; i++)

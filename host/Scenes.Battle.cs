@@ -55,9 +55,9 @@ namespace Host
             foreach (string side in new[] { "P01", "P02" })
             {
                 float x = side == "P01" ? -800 : 800;
-                Pips(side + "HP", x, 400, "hp_pip");
-                Pips(side + "SP", x, 350, "sp_pip");
-                Pips(side + "CP", x, 300, "chain_point_pip");
+                Pips(side + "HP", x, 400, "hp_pip", true, 1);
+                Pips(side + "SP", x, 350, "sp_pip", false, 1);
+                Pips(side + "CP", x, 300, "chain_point_pip", true, 0);
             }
 
             puzzle.FooterBtn = Make.Obj("FooterBtn", null, 0, -480).Add<Canvas>();
@@ -111,6 +111,10 @@ namespace Host
                 c.NotStart = true;
                 c.ImageList = new List<Sprite> { Make.Art("result_win"), Make.Art("result_lose") };
             });
+            battle.ViewEndlessResult = Make.Picture("ViewEndlessResult", null, "endless_result", 0, 200, false);
+            battle.EndlessResultText = Make.Label("EndlessResultText", battle.ViewEndlessResult);
+            SNSShare share = battle.ViewEndlessResult.Add<SNSShare>(s => s.ViewPuzzle = puzzleObj);
+            Make.Button("Btn_Share", battle.ViewEndlessResult, "share", share.ShareImage, 0, -120);
             battle.StartImage = Make.Picture("StartImage", null, "battle_start", 0, 200, false);
             battle.StartImage.Add<ObjectControl>();
             battle.CutIn = Make.Picture("CutIn", null, null, 0, 200, false);
@@ -143,12 +147,12 @@ namespace Host
         }
 
         /// <summary>Five pips under an object tagged with the gauge's name.</summary>
-        static void Pips(string tag, float x, float y, string art)
+        static void Pips(string tag, float x, float y, string art, bool active, float alpha)
         {
             GameObject gauge = Make.Obj(tag, null, x, y, tag: tag);
             for (int i = 0; i < 5; i++)
             {
-                Make.Picture(tag + "_" + (i + 1), gauge, art, (x < 0 ? 1 : -1) * 40 * i);
+                Make.Picture(tag + "_" + (i + 1), gauge, art, (x < 0 ? 1 : -1) * 40 * i, 0, active).GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, alpha);
             }
         }
 

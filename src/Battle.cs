@@ -37,6 +37,9 @@ public class Battle : MySceneManager
     public GameObject CutIn;
     //! 勝ち負けの表示 0:勝ち 1:負け
     public GameObject ResultImage;
+    //! エンドレスの結果（シェアボタン付き）
+    public GameObject ViewEndlessResult;
+    public UnityEngine.UI.Text EndlessResultText;
 
     private bool FlgGameOver;
 
@@ -141,14 +144,33 @@ public class Battle : MySceneManager
             }
         }
 
-        ResultImage.GetComponent<ChangeImage>().ChangeSpriteImage(Win ? 0 : 1);
-        ResultImage.SetActive(true);
         ViewResult.SetActive(true);
 
         //! ローカル対戦の成績
         int CIndex = (G.PlayerSide == 1 ? Player01 : Player02).GetComponent<CharacterSet>().CIndex;
-        PlayerPrefs.SetInt(Win ? "L_WinGame" : "L_LoseGame", PlayerPrefs.GetInt(Win ? "L_WinGame" : "L_LoseGame") + 1);
         PlayerPrefs.SetInt("L_UseC0" + (CIndex + 1), PlayerPrefs.GetInt("L_UseC0" + (CIndex + 1)) + 1);
+        if (G.GameMode == 2)
+        {
+            //! エンドレスは回数と最高記録
+            PlayerPrefs.SetInt("CountBT_End", PlayerPrefs.GetInt("CountBT_End") + 1);
+            PlayerPrefs.SetInt("MaxChain_End", Mathf.Max(PlayerPrefs.GetInt("MaxChain_End"), P.MaxChain));
+            PlayerPrefs.SetInt("CountUnit_End", Mathf.Max(PlayerPrefs.GetInt("CountUnit_End"), P.UnitKOCount));
+            if (G.Lang == 0)
+            {
+                EndlessResultText.text = "【タイム】" + P.TimeText.text + "\n【倒したユニット】" + P.UnitKOCount + " 体\n【最高連鎖】" + P.MaxChain + " 連鎖";
+            }
+            else
+            {
+                EndlessResultText.text = "【Time】 " + P.TimeText.text + "\n【K.O】 " + P.UnitKOCount + "\n【MaxChain】 " + P.MaxChain;
+            }
+            ViewEndlessResult.SetActive(true);
+        }
+        else
+        {
+            PlayerPrefs.SetInt(Win ? "L_WinGame" : "L_LoseGame", PlayerPrefs.GetInt(Win ? "L_WinGame" : "L_LoseGame") + 1);
+            ResultImage.GetComponent<ChangeImage>().ChangeSpriteImage(Win ? 0 : 1);
+            ResultImage.SetActive(true);
+        }
         G.GetComponent<ServerDB>().Update_user_local(G.PlayerSide, CIndex, G.SelectStage.GetComponent<StageSet>().StageIndex, P.KoUnit, UnitList);
     }
 

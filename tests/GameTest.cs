@@ -82,9 +82,10 @@ public abstract class GameTest : IDisposable
     }
 
     /// <summary>From the start through the title to the menu.</summary>
-    protected void StartToMenu()
+    protected void StartToMenu(string languageButton = null)
     {
         StartToTitle();
+        if (languageButton != null) Assert.True(Game.Tap(languageButton));
         Assert.True(Game.Tap("Btn_Next"));
         Wait(1.5);
         Assert.Equal("Menu", Scene);

@@ -66,8 +66,6 @@ namespace UnityEngine
         public static float Abs(float f) { return Math.Abs(f); }
         public static int Abs(int i) { return Math.Abs(i); }
         public static float Floor(float f) { return (float)Math.Floor(f); }
-        public static float Min(float a, float b) { return Math.Min(a, b); }
-        public static float Max(float a, float b) { return Math.Max(a, b); }
-        public static float Clamp01(float f) { return Math.Clamp(f, 0f, 1f); }
+        public static int Max(int a, int b) { return Math.Max(a, b); }
     }
 }
