@@ -20,6 +20,7 @@ namespace Host
             Global.Add<AudioSource>(a => a.loop = true);
 
             Data.Register();
+            Global.GetComponent<_GLOBAL>().UnitList = new List<GameObject>(Data.Stages[1].GetComponent<StageSet>().UnitList);
             foreach (string bgm in new[] { "Title", "AnySel", "Story", "Book", "ED" })
             {
                 Resources.Register("Audio/" + bgm, new AudioClip(bgm));

@@ -14,6 +14,10 @@ namespace Host
         /// <summary>The stages; entry 0 is the random stage.</summary>
         public static readonly List<GameObject> Stages = new List<GameObject>();
         public static GameObject EndlessChara;
+        /// <summary>The story in order of StoryID: entry 0 opens it, the even ones from 2 to 14 are
+        /// battles, and the last one, 16, is the ending.</summary>
+        public static readonly List<GameObject> Stories = new List<GameObject>();
+        public const int StoryCount = 17;
 
         static readonly string[] languages = { "ja", "en", "cn" };
 
@@ -22,6 +26,7 @@ namespace Host
             Characters.Clear();
             Units.Clear();
             Stages.Clear();
+            Stories.Clear();
             Assets.StageBGM.Clear();
             for (int i = 1; i <= CharacterCount; i++)
             {
@@ -53,6 +58,33 @@ namespace Host
             Stages.Add(Stage("Stage01", 1, Units[0], Units[1], Units[2], Units[3], Units[4]));
             Stages.Add(Stage("Stage02", 2, Units[0], Units[1], Units[2], Units[5], Units[6]));
             Stages.Add(Stage("Stage03", 3, Units[1], Units[0], Units[2], Units[4], Units[6]));
+            for (int id = 0; id < StoryCount; id++)
+            {
+                Stories.Add(Story(id));
+            }
+        }
+
+        /// <summary>A story entry: two speakers, three lines each in three languages, a pose a line and
+        /// an illustration on the first.</summary>
+        static GameObject Story(int id)
+        {
+            GameObject go = Make.Obj("Story" + id.ToString("00"));
+            StorySet story = go.Add<StorySet>();
+            story.Player01 = Characters[0];
+            story.Player02 = id == 0 || id == StoryCount - 1 ? null : Characters[1 + id / 2 % (CharacterCount - 1)];
+            story.Stage = Stages[1 + id % (Stages.Count - 1)];
+            story.BattleFlg = id % 2 == 0 && id >= 2 && id <= 14;
+            for (int line = 0; line < 3; line++)
+            {
+                int side = story.Player02 == null ? 0 : line % 2;
+                string speaker = side == 0 ? "chara01" : story.Player02.name.Substring(0, 2) == "00" ? "" : "chara" + story.Player02.name.Substring(0, 2);
+                story.TookSide.Add(side);
+                story.TookAnimation.Add(line == 2 ? "" : line.ToString());
+                story.TookAboutList.Add(new ChangeText.ValueList(new List<string>(System.Array.ConvertAll(languages, l => speaker + " (" + l + ")"))));
+                story.TookDetailList.Add(new ChangeText.ValueList(new List<string>(System.Array.ConvertAll(languages, l => "story " + id + " line " + (line + 1) + " (" + l + ")"))));
+                story.TookImage.Add(line == 0 ? Make.Art("story" + id.ToString("00") + "_illustration") : null);
+            }
+            return Player.MakePrefab(go);
         }
 
         /// <summary>A character prefab: a player character (CType 1) or a unit (CType 2); CIndex is

@@ -36,7 +36,7 @@ namespace Host
             List<GameObject> stories = new List<GameObject>();
             for (int i = 1; i <= 7; i++)
             {
-                int storyId = i == 1 ? 0 : 2 * i - 3;
+                int storyId = i == 1 ? 0 : 2 * i - 1;
                 GameObject button = Make.Button("Btn_Story_0" + i, menu.ViewStory, "story_0" + i, () => menu.TapStorySelectBtn(storyId), -600 + 200 * (i - 1));
                 button.Add<_2dxFX_GrayScale>();
                 stories.Add(button);

@@ -14,7 +14,8 @@ namespace Host
             SceneManager.Register("Menu", Menu);
             SceneManager.Register("AnySel", AnySel);
             SceneManager.Register("Battle", Battle);
-            foreach (string later in new[] { "Story", "Book" })
+            SceneManager.Register("Story", Story);
+            foreach (string later in new[] { "Book" })
             {
                 SceneManager.Register(later, Placeholder);
             }

@@ -171,7 +171,24 @@ public class Battle : MySceneManager
             ResultImage.GetComponent<ChangeImage>().ChangeSpriteImage(Win ? 0 : 1);
             ResultImage.SetActive(true);
         }
+        //! ストーリーは勝てば進行を記録して次のお話へ
+        if (G.StoryID != -1)
+        {
+            Battle_CS_Btn.SetActive(false);
+            if (Win)
+            {
+                G.StoryID++;
+                PlayerPrefs.SetInt("CountStory", Mathf.Max(PlayerPrefs.GetInt("CountStory"), G.StoryID));
+                StartCoroutine(BackToStory());
+            }
+        }
         G.GetComponent<ServerDB>().Update_user_local(G.PlayerSide, CIndex, G.SelectStage.GetComponent<StageSet>().StageIndex, P.KoUnit, UnitList);
+    }
+
+    private IEnumerator BackToStory()
+    {
+        yield return new WaitForSeconds(2.0f);
+        ChangeScene("Story");
     }
 
     //! メニューへ（ポーズ中でも時間を戻す）

@@ -128,7 +128,6 @@ public class _GLOBAL : MonoBehaviour
         {
             SteamUserStats.SetAchievement(ID);
             SteamUserStats.StoreStats();
-            Debug.Log("Achievement " + ID + " " + Name);
         }
     }
 }

@@ -98,7 +98,7 @@ public class MenuTests : GameTest
         Tap("Btn_Story_03");
         Wait(1);
         Assert.Equal("Story", Scene);
-        Assert.Equal(3, Global.StoryID);
+        Assert.Equal(5, Global.StoryID);
         Assert.Equal(1, Global.GameMode);
     }
 
