@@ -33,36 +33,23 @@ namespace Host
                 Characters.Add(Character(i.ToString("00") + "_Chara", i, i - 1, 1, 1 + (i - 1) % 3, "Player"));
             }
             EndlessChara = Character("00_Endless", 0, CharacterCount, 1, 2, "Player");
-            CharacterSet endless = EndlessChara.GetComponent<CharacterSet>();
-            endless.MaxHP = 9999;
-            Skill skill = Skill(0).GetComponent<Skill>();
-            endless.SSkillEffect_F = skill.SSkillEffect_F;
-            endless.SSkillEffect_B = skill.SSkillEffect_B;
-            endless.SkillEffect01 = skill.SkillEffect01;
-            endless.SkillEffect01_Sub = skill.SkillEffect01_Sub;
-            endless.Skill01_SE = skill.Skill01_SE;
-            endless.SkillPoint = skill.SkillPoint;
-            endless.SE01_DispStart = skill.SE01_DispStart;
-            endless.SE01_DispTime = skill.SE01_DispTime;
-            int[] unitNumbers = { 9, 10, 11, 21, 22, 23, 24 };
-            int[] unitTypes = { 1, 1, 3, 2, 2, 2, 2 };
-            for (int i = 0; i < unitNumbers.Length; i++)
+            EndlessChara.GetComponent<CharacterSet>().MaxHP = 9999;
+            for (int n = 9; n <= 28; n++)
             {
-                Units.Add(Character(unitNumbers[i].ToString("00") + "_Unit", unitNumbers[i], CharacterCount + i, 2, unitTypes[i], "Unit"));
+                int atype = n >= 21 && n <= 24 ? 2 : n % 4 == 3 ? 3 : 1;
+                Units.Add(Character(n.ToString("00") + "_Unit", n, CharacterCount + n - 9, 2, atype, "Unit"));
             }
-            for (int i = 1; i <= CharacterCount; i++)
-            {
-                Resources.Register("C" + i.ToString("00") + "_Skill_obj", Skill(i));
-            }
-            Stages.Add(Stage("Stage00", 0, Units[0], Units[1], Units[2], Units[3], Units[4]));
-            Stages.Add(Stage("Stage01", 1, Units[0], Units[1], Units[2], Units[3], Units[4]));
-            Stages.Add(Stage("Stage02", 2, Units[0], Units[1], Units[2], Units[5], Units[6]));
-            Stages.Add(Stage("Stage03", 3, Units[1], Units[0], Units[2], Units[4], Units[6]));
+            Stages.Add(Stage("Stage00", 0, Unit(9), Unit(10), Unit(11), Unit(21), Unit(22)));
+            Stages.Add(Stage("Stage01", 1, Unit(9), Unit(10), Unit(11), Unit(21), Unit(22)));
+            Stages.Add(Stage("Stage02", 2, Unit(9), Unit(10), Unit(11), Unit(23), Unit(24)));
+            Stages.Add(Stage("Stage03", 3, Unit(10), Unit(9), Unit(11), Unit(22), Unit(24)));
             for (int id = 0; id < StoryCount; id++)
             {
                 Stories.Add(Story(id));
             }
         }
+
+        static GameObject Unit(int number) { return Units[number - 9]; }
 
         /// <summary>A story entry: two speakers, three lines each in three languages, a pose a line and
         /// an illustration on the first.</summary>
@@ -136,7 +123,29 @@ namespace Host
             {
                 go.Add<CPUSet>();
                 c.StoryAnim = StoryAnim(art);
+                //! The prefab holds its skill, as the battle loads it again from C##_Skill_obj.
+                GameObject skillObj = Skill(number);
+                Skill skill = skillObj.GetComponent<Skill>();
+                c.SSkillEffect_F = skill.SSkillEffect_F;
+                c.SSkillEffect_B = skill.SSkillEffect_B;
+                c.SSkill_SE = skill.SSkill_SE;
+                c.SSE_DispStart = skill.SSE_DispStart;
+                c.SSE_DispEnd = skill.SSE_DispEnd;
+                c.SkillEffect01 = skill.SkillEffect01;
+                c.SkillEffect01_Sub = skill.SkillEffect01_Sub;
+                c.Skill01_SE = skill.Skill01_SE;
+                c.SkillPoint = skill.SkillPoint;
+                c.SE01_DispStart = skill.SE01_DispStart;
+                c.SE01_DispTime = skill.SE01_DispTime;
+                Resources.Register(skillObj.name, skillObj);
             }
+            else
+            {
+                Resources.Register("Chara_" + number.ToString("00") + "_Anim", new RuntimeAnimatorController(art + "_animation"));
+            }
+            GameObject detail = Make.Obj("C" + number.ToString("00") + "_ZDetail");
+            detail.Add<ZDetail>(z => z.DetailImageList = new List<Sprite>(System.Array.ConvertAll(languages, l => Make.Art(art + "_detail_" + l))));
+            Resources.Register(detail.name, Player.MakePrefab(detail));
             return Player.MakePrefab(go);
         }
 

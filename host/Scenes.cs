@@ -15,10 +15,7 @@ namespace Host
             SceneManager.Register("AnySel", AnySel);
             SceneManager.Register("Battle", Battle);
             SceneManager.Register("Story", Story);
-            foreach (string later in new[] { "Book" })
-            {
-                SceneManager.Register(later, Placeholder);
-            }
+            SceneManager.Register("Book", Book);
         }
 
         static void Camera()
@@ -91,13 +88,6 @@ namespace Host
             {
                 button.Add<_2dxFX_GrayScale>();
             }
-        }
-
-        /// <summary>A scene that a later issue fills: its camera and main object.</summary>
-        static void Placeholder()
-        {
-            Camera();
-            Make.Obj(SceneManager.GetActiveScene().name, tag: "MainCS");
         }
 
         /// <summary>The button sound that BtnAudioSource sets to the saved SE volume.</summary>
