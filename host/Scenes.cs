@@ -69,6 +69,12 @@ namespace Host
             manager.ViewNetworkMess = Make.Picture("ViewNetworkMess", managerObj, "view_network_mess", active: false);
             manager.ViewNetworkMess.Add<ObjectControl>();
             manager.NetworkMessText = Make.Label("NetworkMessText", manager.ViewNetworkMess);
+            manager.Btn_NetworkMessClose = Make.Button("Btn_NetworkMessClose", manager.ViewNetworkMess, "close", manager.MatchMakerStop, 300, -150);
+            GameObject player = Make.Obj("OnLineControler");
+            player.Add<UnityEngine.Networking.NetworkIdentity>();
+            player.Add<OnLineControler>();
+            manager.playerPrefab = Player.MakePrefab(player);
+            manager.spawnPrefabs = new System.Collections.Generic.List<GameObject>(Data.Units);
         }
 
         static void Title()

@@ -146,9 +146,11 @@ public class Battle : MySceneManager
 
         ViewResult.SetActive(true);
 
-        //! ローカル対戦の成績
+        //! 使ったキャラクター
         int CIndex = (G.PlayerSide == 1 ? Player01 : Player02).GetComponent<CharacterSet>().CIndex;
-        PlayerPrefs.SetInt("L_UseC0" + (CIndex + 1), PlayerPrefs.GetInt("L_UseC0" + (CIndex + 1)) + 1);
+        string UseC = (G.OnLine ? "UseC0" : "L_UseC0") + (CIndex + 1);
+        PlayerPrefs.SetInt(UseC, PlayerPrefs.GetInt(UseC) + 1);
+        int SIndex = G.SelectStage.GetComponent<StageSet>().StageIndex;
         if (G.GameMode == 2)
         {
             //! エンドレスは回数と最高記録
@@ -164,12 +166,28 @@ public class Battle : MySceneManager
                 EndlessResultText.text = "【Time】 " + P.TimeText.text + "\n【K.O】 " + P.UnitKOCount + "\n【MaxChain】 " + P.MaxChain;
             }
             ViewEndlessResult.SetActive(true);
+            G.GetComponent<ServerDB>().Update_user_local(G.PlayerSide, CIndex, SIndex, P.KoUnit, UnitList);
         }
         else
         {
-            PlayerPrefs.SetInt(Win ? "L_WinGame" : "L_LoseGame", PlayerPrefs.GetInt(Win ? "L_WinGame" : "L_LoseGame") + 1);
             ResultImage.GetComponent<ChangeImage>().ChangeSpriteImage(Win ? 0 : 1);
             ResultImage.SetActive(true);
+            if (G.OnLine)
+            {
+                //! オンライン対戦の成績と連勝・連敗
+                PlayerPrefs.SetInt(Win ? "WinGame" : "LoseGame", PlayerPrefs.GetInt(Win ? "WinGame" : "LoseGame") + 1);
+                PlayerPrefs.SetInt(Win ? "NowWin" : "NowLose", PlayerPrefs.GetInt(Win ? "NowWin" : "NowLose") + 1);
+                PlayerPrefs.SetInt(Win ? "NowLose" : "NowWin", 0);
+                PlayerPrefs.SetInt("MaxWin", Mathf.Max(PlayerPrefs.GetInt("MaxWin"), PlayerPrefs.GetInt("NowWin")));
+                PlayerPrefs.SetInt("MaxLose", Mathf.Max(PlayerPrefs.GetInt("MaxLose"), PlayerPrefs.GetInt("NowLose")));
+                PlayerPrefs.SetInt("MaxChain", Mathf.Max(PlayerPrefs.GetInt("MaxChain"), P.MaxChain));
+                G.GetComponent<ServerDB>().Update_user_online(G.PlayerSide, CIndex, SIndex, P.KoUnit, UnitList);
+            }
+            else
+            {
+                PlayerPrefs.SetInt(Win ? "L_WinGame" : "L_LoseGame", PlayerPrefs.GetInt(Win ? "L_WinGame" : "L_LoseGame") + 1);
+                G.GetComponent<ServerDB>().Update_user_local(G.PlayerSide, CIndex, SIndex, P.KoUnit, UnitList);
+            }
         }
         //! ストーリーは勝てば進行を記録して次のお話へ
         if (G.StoryID != -1)
@@ -182,7 +200,6 @@ public class Battle : MySceneManager
                 StartCoroutine(BackToStory());
             }
         }
-        G.GetComponent<ServerDB>().Update_user_local(G.PlayerSide, CIndex, G.SelectStage.GetComponent<StageSet>().StageIndex, P.KoUnit, UnitList);
     }
 
     private IEnumerator BackToStory()

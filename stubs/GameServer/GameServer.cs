@@ -1,11 +1,12 @@
-// Stand-in for the game's web servers (game-server.example, app-server.example): it keeps each
-// user's latest fields by uid, logs every request, and answers the maintenance and app-version
-// checks. The game reaches it through the standard http_proxy setting. Not the real servers; see
+// Stand-in for the game's web servers (game-server.example, app-server.example) and the engine's
+// matchmaker (matchmaker.example): it keeps each user's latest fields by uid, logs every request,
+// answers the maintenance and app-version checks, and keeps the open matches. The game reaches it through the standard http_proxy setting. Not the real servers; see
 // README.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
@@ -21,6 +22,10 @@ public static class GameServer
     public static readonly ConcurrentDictionary<string, string> AppVersions = new ConcurrentDictionary<string, string>();
     /// <summary>Each user's latest fields, by uid.</summary>
     public static readonly ConcurrentDictionary<string, Dictionary<string, string>> Users = new ConcurrentDictionary<string, Dictionary<string, string>>();
+
+    class Match { public string Name, Address; public int Size, Players = 1; }
+    static readonly ConcurrentDictionary<ulong, Match> matches = new ConcurrentDictionary<ulong, Match>();
+    static long nextMatch;
 
     static readonly string[] userData = { "create_userdata.php", "update_user_basic.php", "update_user_local.php", "update_user_online.php" };
 
@@ -82,9 +87,46 @@ public static class GameServer
             bool newer = AppVersions.TryGetValue(device ?? "", out string latest) && Newer(latest, version);
             await context.Response.WriteAsync(newer ? "update " + latest : "0");
         }
+        else if (request.Host.Host == "matchmaker.example")
+        {
+            await context.Response.WriteAsync(Matchmaker(page, fields, context.Response));
+        }
         else
         {
             context.Response.StatusCode = 404;
+        }
+    }
+
+    /// <summary>create: a new open match at the host's address; list: the open ones whose name
+    /// starts with the filter; join: a match's address, which then is full; destroy.</summary>
+    static string Matchmaker(string page, Dictionary<string, string> fields, HttpResponse response)
+    {
+        lock (matches)
+        {
+            fields.TryGetValue("id", out string text);
+            ulong.TryParse(text, out ulong id);
+            switch (page)
+            {
+                case "create":
+                    id = (ulong)Interlocked.Increment(ref nextMatch);
+                    matches[id] = new Match { Name = fields["name"], Address = fields["address"], Size = int.Parse(fields["size"]) };
+                    return id.ToString();
+                case "list":
+                    return string.Concat(matches.Where(m => m.Value.Players < m.Value.Size && m.Value.Name.StartsWith(fields["name"]))
+                        .Select(m => m.Key + "\t" + m.Value.Name + "\t" + m.Value.Players + "\t" + m.Value.Size + "\n"));
+                case "join":
+                    if (matches.TryGetValue(id, out Match match) && match.Players < match.Size)
+                    {
+                        match.Players++;
+                        return match.Address;
+                    }
+                    break;
+                case "destroy":
+                    if (matches.TryRemove(id, out _)) return "1";
+                    break;
+            }
+            response.StatusCode = 404;
+            return "";
         }
     }
 

@@ -44,6 +44,7 @@ namespace UnityEngine
         {
             foreach (GameObject g in objects.ToList()) g.destroyed = true;
             objects.Clear(); pendingAwake.Clear(); pendingDestroy.Clear();
+            Networking.Net.Stop();
             Time.Reset(); Input.Reset(); Physics2D.Reset(); SceneManager.Reset(); Resources.Reset(); PlayerPrefs.Reset();
             QuitRequested = false;
             Application.version = "1.0";
