@@ -33,7 +33,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null, null); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Clone(original, parent, null); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Cloner.Clone(original, null, position); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Clone(original, null, position); }
 
         public static void Destroy(Object obj, float t = 0f) { Player.Destroy(obj, t); }
         public static void DontDestroyOnLoad(Object target)
@@ -63,7 +62,6 @@ namespace UnityEngine
 
         public bool activeSelf { get { return activeSelfFlag; } }
         public bool activeInHierarchy { get { return activeSelfFlag && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
-        public bool CompareTag(string t) { return tag == t; }
 
         public void SetActive(bool value)
         {
@@ -96,14 +94,9 @@ namespace UnityEngine
             return c;
         }
 
-        public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
+        public static GameObject FindGameObjectWithTag(string tag)
         {
-            return Player.objects.Where(g => !g.destroyed && !g.asset && g.tag == tag && g.activeInHierarchy).ToArray();
-        }
-        public static GameObject Find(string name)
-        {
-            return Player.objects.FirstOrDefault(g => !g.destroyed && !g.asset && g.name == name && g.activeInHierarchy);
+            return Player.objects.FirstOrDefault(g => !g.destroyed && !g.asset && g.tag == tag && g.activeInHierarchy);
         }
     }
 
@@ -116,10 +109,8 @@ namespace UnityEngine
         public override string name { get { return go.name; } set { go.name = value; } }
         public string tag { get { return go.tag; } set { go.tag = value; } }
         public T GetComponent<T>() { return go.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return go.GetComponent(type); }
         public T[] GetComponents<T>() { return go.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
-        public bool CompareTag(string t) { return go.tag == t; }
     }
 
     public class Behaviour : Component
@@ -156,12 +147,9 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) { if (routine != null) Stop(routine); }
         public void StopAllCoroutines() { foreach (Coroutine co in coroutines.ToList()) Stop(co); }
         void Stop(Coroutine co) { co.done = true; coroutines.Remove(co); }
-        public static void print(object message) { Debug.Log(message); }
     }
 
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public class RequireComponent : Attribute { public RequireComponent(Type t) { } }
 
     /// <summary>Instantiate: a copy of the whole hierarchy with its field values; references inside
     /// the copy point to the copy, others stay.</summary>

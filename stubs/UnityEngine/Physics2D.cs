@@ -31,11 +31,10 @@ namespace UnityEngine
     {
         public RigidbodyType2D bodyType;
         public float gravityScale = 1f;
-        public float mass = 1f;
         public Vector2 velocity;
         public float angularVelocity;
-        public void AddForce(Vector2 force) { if (bodyType == RigidbodyType2D.Dynamic) velocity += force * (Time.fixedDeltaTime / mass); }
-        public void AddTorque(float torque) { if (bodyType == RigidbodyType2D.Dynamic) angularVelocity += torque * Time.fixedDeltaTime / mass; }
+        public void AddForce(Vector2 force) { if (bodyType == RigidbodyType2D.Dynamic) velocity += force * Time.fixedDeltaTime; }
+        public void AddTorque(float torque) { if (bodyType == RigidbodyType2D.Dynamic) angularVelocity += torque * Time.fixedDeltaTime; }
     }
 
     public class Collision2D

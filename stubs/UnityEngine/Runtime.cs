@@ -15,13 +15,12 @@ namespace UnityEngine
         public static float timeScale = 1f;
         public static float deltaTime { get { return fixedDeltaTime * timeScale; } }
         public static double timeAsDouble { get; private set; }
-        public static float time { get { return (float)timeAsDouble; } }
         public static int frameCount { get { return frame; } }
         internal static void BeginFrame() { frame++; if (frame > 1) timeAsDouble += deltaTime; }
         internal static void Reset() { frame = 0; timeAsDouble = 0; timeScale = 1f; }
     }
 
-    public enum KeyCode { None = 0, Mouse0 = 323, Mouse1 = 324 }
+    public enum KeyCode { None = 0, Mouse0 = 323 }
 
     public static class Input
     {
@@ -71,7 +70,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine("log: " + message); }
-        public static void LogWarning(object message) { Console.WriteLine("warning: " + message); }
         public static void LogError(object message) { Console.WriteLine("error: " + message); }
         public static void LogException(Exception exception) { Console.WriteLine("exception: " + exception); }
     }
@@ -124,16 +122,13 @@ namespace UnityEngine
         static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
         public static void Register(string path, Object asset) { assets[path] = asset; }
         public static Object Load(string path) { return assets.TryGetValue(path, out Object a) ? a : null; }
-        public static T Load<T>(string path) where T : Object { return Load(path) as T; }
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
         internal static void Reset() { assets.Clear(); }
     }
 
     public static class Random
     {
-        static System.Random random = new System.Random();
-        public static void InitState(int seed) { random = new System.Random(seed); }
-        public static float value { get { return (float)random.NextDouble(); } }
+        static readonly System.Random random = new System.Random();
         /// <summary>min excluded max; a range given backwards falls between the two the same way.</summary>
         public static int Range(int min, int max) { return min == max ? min : min + (int)Math.Floor(random.NextDouble() * (max - min)); }
         public static float Range(float min, float max) { return min + (float)random.NextDouble() * (max - min); }

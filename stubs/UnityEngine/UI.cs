@@ -40,6 +40,5 @@ namespace UnityEngine.UI
 
     public class ScrollRect : Behaviour
     {
-        public float verticalNormalizedPosition = 1f;
     }
 }

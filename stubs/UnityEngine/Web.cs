@@ -30,7 +30,7 @@ namespace UnityEngine
     static class Http
     {
         internal class Result { public string text = "", error; public long code; }
-        static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+        static readonly HttpClient client = new HttpClient(new SocketsHttpHandler { PooledConnectionLifetime = TimeSpan.Zero }) { Timeout = TimeSpan.FromSeconds(10) };
 
         internal static async Task<Result> Post(string url, WWWForm form)
         {
