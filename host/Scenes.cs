@@ -80,6 +80,7 @@ namespace Host
         static void Title()
         {
             Camera();
+            ButtonSound();
             Title title = Make.Obj("Title", tag: "MainCS").Add<Title>(t => t._GLOBAL = Assets.Global);
             title.Title_Image = Make.Picture("Title_Image", null, "title_ja", 0, 100, false);
             title.Title_Image.Add<ObjectControl>();

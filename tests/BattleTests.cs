@@ -15,10 +15,7 @@ public class BattleTests : GameTest
     /// with the CPU made to do nothing unless a test wants it.</summary>
     void StartBattle(bool cpu = false)
     {
-        StartToMenu();
-        Tap("Btn_Local");
-        Tap("Btn_CPU");
-        Wait(1.5);
+        StartToSelect("Btn_CPU");
         Tap("Btn_Next");
         Tap("Btn_Next");
         Tap("Btn_Next");

@@ -11,10 +11,7 @@ public class EndlessTests : GameTest
 
     void StartEndless(string languageButton = null)
     {
-        StartToMenu(languageButton);
-        Tap("Btn_Local");
-        Tap("Btn_Endless");
-        Wait(1.5);
+        StartToSelect("Btn_Endless", languageButton);
         Tap("Btn_Next");
         Tap("Btn_Next");
         Wait(2.7);

@@ -91,6 +91,16 @@ public abstract class GameTest : IDisposable
         Assert.Equal("Menu", Scene);
     }
 
+    /// <summary>From the menu's local view to character select.</summary>
+    protected void StartToSelect(string button, string languageButton = null)
+    {
+        StartToMenu(languageButton);
+        Tap("Btn_Local");
+        Tap(button);
+        Wait(1.5);
+        Assert.Equal("AnySel", Scene);
+    }
+
     protected static string Scene { get { return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name; } }
 
     /// <summary>Taps the button and lets its view fade.</summary>

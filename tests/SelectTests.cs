@@ -6,15 +6,6 @@ using Xunit;
 
 public class SelectTests : GameTest
 {
-    void StartToSelect(string button)
-    {
-        StartToMenu();
-        Tap("Btn_Local");
-        Tap(button);
-        Wait(1.5);
-        Assert.Equal("AnySel", Scene);
-    }
-
     static string Image(string name) { return Find<Image>(name).sprite.name; }
 
     static StageSet Stage { get { return Global.SelectStage.GetComponent<StageSet>(); } }

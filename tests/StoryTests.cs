@@ -94,8 +94,8 @@ public class StoryTests : GameTest
         Assert.Equal("story 3 line 1 (en)", Text("TookText"));
     }
 
-    [Fact]
-    public void TheEndingOnPcUnlocksItsAchievementAndGoesToMenu()
+    /// <summary>From the first entry, as if 15 were next, on to the last entry and its next button.</summary>
+    void ToTheEnd()
     {
         StartStory();
         Global.StoryID = 15;
@@ -103,6 +103,12 @@ public class StoryTests : GameTest
         Tap("Btn_Next");
         Wait(1.5);
         Assert.Equal(16, Global.StoryID);
+    }
+
+    [Fact]
+    public void TheEndingOnPcUnlocksItsAchievementAndGoesToMenu()
+    {
+        ToTheEnd();
         Assert.Equal("ED", Global.GetComponent<AudioSource>().clip.name);
         ReadAll();
         Tap("Btn_Next");
@@ -115,11 +121,7 @@ public class StoryTests : GameTest
     public void TheEndingOnAPhoneAsksForAReviewWithoutAchievements()
     {
         Application.platform = RuntimePlatform.IPhonePlayer;
-        StartStory();
-        Global.StoryID = 15;
-        ReadAll();
-        Tap("Btn_Next");
-        Wait(1.5);
+        ToTheEnd();
         ReadAll();
         Tap("Btn_Next");
         Assert.NotNull(Find("ViewReview"));
