@@ -135,6 +135,7 @@ public class MyNetworkManager : MNMError
         G.CharaSelect = 0;
         G.BattleReady = 0;
         ChangeOnLineText(Mess("対戦相手が見つかりました！", "Opponent found!", "找到对手了！"), false);
+        ViewNetworkMess.GetComponent<ObjectControl>().FadeOut(ViewNetworkMess, 0.5f);
         MainCS.GetComponent<MySceneManager>().ChangeScene("AnySel");
     }
 
