@@ -64,7 +64,7 @@ namespace Host
             for (int line = 0; line < 3; line++)
             {
                 int side = story.Player02 == null ? 0 : line % 2;
-                string speaker = side == 0 ? "chara01" : story.Player02.name.Substring(0, 2) == "00" ? "" : "chara" + story.Player02.name.Substring(0, 2);
+                string speaker = side == 0 ? "chara01" : "chara" + story.Player02.name.Substring(0, 2);
                 story.TookSide.Add(side);
                 story.TookAnimation.Add(line == 2 ? "" : line.ToString());
                 story.TookAboutList.Add(new ChangeText.ValueList(new List<string>(System.Array.ConvertAll(languages, l => speaker + " (" + l + ")"))));

@@ -57,12 +57,10 @@ namespace Host
             return go;
         }
 
-        /// <summary>Per-language lists, as ChangeImage and ChangeText hold them.</summary>
-        public static List<ChangeImage.ValueList> Images(params string[] sprites)
+        /// <summary>One image a language (ja, en, cn), as ChangeImage's lists hold them.</summary>
+        public static ChangeImage.ValueList Languages(string art)
         {
-            return new List<ChangeImage.ValueList> { new ChangeImage.ValueList(sprites.ConvertAll(Art)) };
+            return new ChangeImage.ValueList(new List<Sprite> { Art(art + "_ja"), Art(art + "_en"), Art(art + "_cn") });
         }
-
-        static List<Sprite> ConvertAll(this string[] names, Func<string, Sprite> f) { return new List<string>(names).ConvertAll(n => f(n)); }
     }
 }

@@ -101,7 +101,7 @@ namespace Host
                 c.DefaultImageList = new List<ChangeImage.ValueList>();
                 foreach (string kind in new[] { "random", "stop", "shooter", "leaper" })
                 {
-                    c.DefaultImageList.Add(Make.Images("type_" + kind + "_ja", "type_" + kind + "_en", "type_" + kind + "_cn")[0]);
+                    c.DefaultImageList.Add(Make.Languages("type_" + kind));
                 }
             });
             return type;

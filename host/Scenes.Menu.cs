@@ -59,8 +59,8 @@ namespace Host
             menu.ViewKOs = View("ViewKOs", menu);
             menu.ViewKOs.Add<ChangeImage>(c => c.NotStart = true).DefaultImageList = new List<ChangeImage.ValueList>
             {
-                Make.Images("stats_online_ja", "stats_online_en", "stats_online_cn")[0],
-                Make.Images("stats_local_ja", "stats_local_en", "stats_local_cn")[0],
+                Make.Languages("stats_online"),
+                Make.Languages("stats_local"),
             };
             menu.TextUserName = Make.Obj("TextUserName", menu.ViewKOs, 0, 300).Add<InputField>();
             menu.TextUserName.onEndEdit.AddListener(text => menu.OnChangeUserName());

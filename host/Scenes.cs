@@ -1,5 +1,6 @@
 // The scenes as the engine player would load them: each builder makes the scene's objects with
 // the components and field values its scripts use, and wires its buttons.
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -46,7 +47,7 @@ namespace Host
             loadingObj.Add<ChangeImage>(c =>
             {
                 c.NotStart = true;
-                c.ImageList = new System.Collections.Generic.List<Sprite> { Make.Art("loading_first"), Make.Art("loading") };
+                c.ImageList = new List<Sprite> { Make.Art("loading_first"), Make.Art("loading") };
                 c.DefaultImage = Make.Art("loading");
             });
             loadingObj.Add<ObjectControl>();
@@ -74,7 +75,7 @@ namespace Host
             player.Add<UnityEngine.Networking.NetworkIdentity>();
             player.Add<OnLineControler>();
             manager.playerPrefab = Player.MakePrefab(player);
-            manager.spawnPrefabs = new System.Collections.Generic.List<GameObject>(Data.Units);
+            manager.spawnPrefabs = new List<GameObject>(Data.Units);
         }
 
         static void Title()
@@ -84,7 +85,7 @@ namespace Host
             Title title = Make.Obj("Title", tag: "MainCS").Add<Title>(t => t._GLOBAL = Assets.Global);
             title.Title_Image = Make.Picture("Title_Image", null, "title_ja", 0, 100, false);
             title.Title_Image.Add<ObjectControl>();
-            title.Title_Image.Add<ChangeImage>(c => c.DefaultImageList = Make.Images("title_ja", "title_en", "title_cn"));
+            title.Title_Image.Add<ChangeImage>(c => c.DefaultImageList = new List<ChangeImage.ValueList> { Make.Languages("title") });
             title.Touch_Image = Make.Picture("Touch_Image", null, "touch_to_start", 0, -300, false);
             title.Touch_Image.Add<FlashObject>();
             title.Btn_Next = Make.Button("Btn_Next", null, null, title.TapNextBtn, active: false);
