@@ -103,11 +103,14 @@ namespace Host
             Text text = g.GetComponent<Text>();
             InputField field = g.GetComponent<InputField>();
             AudioSource audio = g.GetComponent<AudioSource>();
+            Animator animator = g.GetComponent<Animator>();
             if (sr && sr.sprite) s += " sprite=" + sr.sprite.name + Alpha(sr.color);
             if (image && image.sprite) s += " image=" + image.sprite.name + Alpha(image.color);
             if (text && text.text != "") s += " text=\"" + text.text.Replace("\r", "").Replace("\n", "\\n") + "\"" + Alpha(text.color);
             if (field) s += " input=\"" + field.text + "\"";
             if (audio && audio.isPlaying) s += " plays=" + audio.clip.name + " volume=" + audio.volume.ToString("0.00", CultureInfo.InvariantCulture);
+            string anim = animator ? string.Join(" ", animator.Bools.Where(b => b.Value).Select(b => b.Key).Prepend(animator.LastTrigger).Where(a => a != null)) : "";
+            if (anim != "") s += " anim=" + anim;
             if (s == "") return s;
             _2dxFX_GrayScale gray = g.GetComponent<_2dxFX_GrayScale>();
             if (gray) s += " gray=" + gray._EffectAmount.ToString("0.#", CultureInfo.InvariantCulture);

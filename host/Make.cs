@@ -11,6 +11,9 @@ namespace Host
     {
         static readonly Dictionary<string, Sprite> art = new Dictionary<string, Sprite>();
 
+        /// <summary>The scene's button sound (BtnAudioSource), which its buttons without a sound of their own play.</summary>
+        public static AudioSource ButtonSound;
+
         /// <summary>A blank placeholder image named for what it shows.</summary>
         public static Sprite Art(string name)
         {
@@ -49,11 +52,14 @@ namespace Host
             return Obj(name, parent, x, y, active).Add<Text>(t => t.text = text);
         }
 
-        /// <summary>A button with a sprite, wired to the method the script offers for it.</summary>
+        /// <summary>A button with a sprite, wired to the method the script offers for it and to the scene's button sound.</summary>
         public static GameObject Button(string name, GameObject parent, string sprite, UnityAction onClick, float x = 0, float y = 0, bool active = true)
         {
             GameObject go = Picture(name, parent, sprite, x, y, active);
-            go.Add<Button>().onClick.AddListener(onClick);
+            Button button = go.Add<Button>();
+            AudioSource sound = ButtonSound;
+            if (sound) button.onClick.AddListener(() => { if (!go.GetComponent<AudioSource>()) sound.Play(); });
+            button.onClick.AddListener(onClick);
             return go;
         }
 

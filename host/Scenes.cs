@@ -102,7 +102,7 @@ namespace Host
         static GameObject ButtonSound()
         {
             GameObject sound = Make.Obj("BtnAudioSource");
-            sound.Add<AudioSource>(a => a.clip = new AudioClip("se_button"));
+            Make.ButtonSound = sound.Add<AudioSource>(a => a.clip = new AudioClip("se_button"));
             sound.Add<BtnAudioSource>();
             return sound;
         }

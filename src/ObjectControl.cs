@@ -18,7 +18,7 @@ public class ObjectControl : MonoBehaviour
         StartFade(Obj, 1f, FadeTime, 0);
     }
 
-    //! フェードアウトしてから非表示
+    //! フェードアウトしてから非表示（次に表示したとき見えるようアルファを戻す）
     public void FadeOut(GameObject Obj, float FadeTime)
     {
         StartFade(Obj, 0f, FadeTime, 1);
@@ -59,6 +59,7 @@ public class ObjectControl : MonoBehaviour
         if (After == 1)
         {
             Obj.SetActive(false);
+            SetAlpha(Obj, 1f);
         }
         else if (After == 2)
         {

@@ -68,7 +68,7 @@ public class BookTests : GameTest
         Tap("BookThumb(Clone)#1");
         Animator animator = Shown.GetComponent<Animator>();
         Tap("Btn_Win");
-        Assert.True(animator.Bools["Win"]);
+        Assert.EndsWith(" anim=Win", Game.Describe(Shown));
         Tap("Btn_Lose");
         Assert.True(animator.Bools["Lose"] && !animator.Bools["Win"]);
         Tap("Btn_Stand");

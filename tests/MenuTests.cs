@@ -12,7 +12,7 @@ public class MenuTests : GameTest
     static string Text(string name) { return Find<Text>(name).text; }
 
     [Fact]
-    public void VolumesSetWhatPlaysLightOneButtonAndHoldOnTheNextStart()
+    public void VolumesSetWhatPlaysLightOneButtonAndHoldOnTheNextStartWhereATapSoundsAtThem()
     {
         string prefs = Path.GetTempFileName();
         PlayerPrefs.FilePath = prefs;
@@ -34,6 +34,9 @@ public class MenuTests : GameTest
         Assert.Equal(0.6f, Find<AudioSource>("BtnAudioSource").volume);
         Assert.Equal(0.4f, Find<AudioSource>("BGMAudioSource").volume);
         Assert.Equal(0.4f, Global.GetComponent<AudioSource>().volume, 3);
+        Assert.Equal("", Game.Describe(Find("BtnAudioSource")));
+        Tap("Btn_Setting");
+        Assert.Equal(" plays=se_button volume=0.60", Game.Describe(Find("BtnAudioSource")));
         File.Delete(prefs);
     }
 
@@ -58,7 +61,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void HowToPlayPagesTurnAndCreditOpens()
+    public void HowToPlayPagesTurnReopenAtAVisibleFirstPageAndCreditOpens()
     {
         StartToMenu();
         Assert.Null(Find("ViewNT"));
@@ -69,6 +72,9 @@ public class MenuTests : GameTest
         Assert.Null(Find("Btn_ToDoNext"));
         Tap("Btn_Close");
         Assert.Null(Find("ViewToDo"));
+        Tap("Btn_ToDo");
+        Assert.Equal(" sprite=howto_1", Game.Describe(Find("howto_1")));
+        Tap("Btn_Close");
         Tap("Btn_Cregit");
         Assert.NotNull(Find("ViewCregit"));
     }
