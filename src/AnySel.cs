@@ -99,6 +99,7 @@ public class AnySel : MySceneManager
 		// GameMode 2 has a fixed opponent and no CPU level choice.
 		if(_GLOBAL.GetComponent<_GLOBAL>().GameMode == 2){
 			_GLOBAL.GetComponent<_GLOBAL>().Player02Chara = EndlessChara;
+			_GLOBAL.GetComponent<_GLOBAL>().FlgRandomP02 = false;
 			CPULvView.SetActive(false);
 		}
 		if(_GLOBAL.GetComponent<_GLOBAL>().OnLine){

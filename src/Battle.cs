@@ -135,12 +135,16 @@ public class Battle : MySceneManager
 
         (Ptype == 1 ? Player02 : Player01).GetComponent<Animator>().SetBool("Win", true);
         (Ptype == 1 ? Player01 : Player02).GetComponent<Animator>().SetBool("Lose", true);
-        //! 負けた側のユニットは倒れる
+        //! 負けた側のユニットは倒れ、どのユニットももう動かず攻撃も数えもされない
         foreach (Transform Unit in P.AllUnits.transform)
         {
             if (Unit.GetComponent<CharacterSet>() && Unit.GetComponent<CharacterSet>().PType == Ptype)
             {
                 Unit.GetComponent<CharacterSet>().NetworkisBlow02 = 1;
+            }
+            if (Unit.GetComponent<CharacterSet>())
+            {
+                Unit.GetComponent<CharacterSet>().FlgActive = false;
             }
         }
 

@@ -793,9 +793,8 @@ public class Puzzle : MonoBehaviour
                 HPSPList[i].SetActive(false);
             }
         }
-        // HP reaching GameOverHP (0) stops the board and ends the battle for that side. A value
-        // below 0 does not match this check.
-        if (ListType == 1 && Point == GameOverHP)
+        // HP reaching GameOverHP (0) or below stops the board and ends the battle for that side.
+        if (ListType == 1 && Point <= GameOverHP)
         {
             FlgActive = false;
             Battle.GetComponent<Battle>().GameOver(Ptype);

@@ -250,6 +250,20 @@ public class BattleTests : GameTest
     }
 
     [Fact]
+    public void HitsTakenDuringTheCutInStillEndTheMatch()
+    {
+        StartBattle();
+        battle.Player02.GetComponent<CharacterSet>().Hp = 3;
+        Hit(battle.Player02);
+        Hit(battle.Player02);
+        Hit(battle.Player02);
+        Wait(2.2);
+        Assert.Null(Find("ResultImage"));
+        Hit(battle.Player02);
+        Assert.Equal("result_win", Find<SpriteRenderer>("ResultImage").sprite.name);
+    }
+
+    [Fact]
     public void GameOverShowsTheResultCountsTheGameAndLeadsOn()
     {
         StartBattle();

@@ -81,6 +81,38 @@ public class EndlessTests : GameTest
         Assert.Equal("100.0%", Find<Text>("TextUseC01").text);
     }
 
+    [Fact]
+    public void ShareSecondsAfterTheResultCarriesTheResultsValues()
+    {
+        StartEndless();
+        for (int i = 0; i < 120 && !Find("ViewEndlessResult"); i++) Wait(1);
+        string result = Find<Text>("EndlessResultText").text;
+        Wait(10);
+        Tap("Btn_Share");
+        Assert.Contains("tweet?text=" + result.Replace("\n", " ") + "&", Output.ToString());
+    }
+
+    [Fact]
+    public void EndlessAfterACpuBattleWithARandomPlayerTwoMeetsTheEndlessOpponent()
+    {
+        StartToSelect("Btn_CPU");
+        Tap("Btn_Next");
+        Tap("CThumb_Random");
+        Tap("Btn_Next");
+        Tap("Btn_Next");
+        Wait(2.7);
+        Tap("Pause_Btn");
+        Tap("Btn_Menu");
+        Wait(1);
+        Tap("Btn_Local");
+        Tap("Btn_Endless");
+        Wait(1.5);
+        Tap("Btn_Next");
+        Tap("Btn_Next");
+        Wait(2.7);
+        Assert.Equal(Data.EndlessChara.name + "(Clone)", GameObject.FindGameObjectWithTag("MainCS").GetComponent<Battle>().Player02.name);
+    }
+
     [Theory]
     [InlineData(RuntimePlatform.LinuxPlayer, 1, "open url: https://twitter.com/intent/tweet?text=【Time】 TIME 【K.O】 0 【MaxChain】 0&url=http://game-server.example/games/tsukumono/endless/tweet_en/c1/rank0/Stage01.html&hashtags=Tsukumono,EndlessMode")]
     [InlineData(RuntimePlatform.IPhonePlayer, 0, "open url: https://twitter.com/intent/tweet?text=%E3%80%90%E3%82%BF%E3%82%A4%E3%83%A0%E3%80%91")]
