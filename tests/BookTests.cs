@@ -90,14 +90,18 @@ public class BookTests : GameTest
     }
 
     [Fact]
-    public void CloseRemovesTheCharacterAndBackReturnsToMenu()
+    public void CloseRemovesTheCharacterWhoComesBackAfreshAndBackReturnsToMenu()
     {
         StartBook();
         Tap("BookThumb(Clone)#1");
+        Tap("Btn_Win");
         GameObject shown = Shown;
         Tap("Btn_Close");
         Assert.False(shown);
         Assert.Null(Find("ViewDetail"));
+        Tap("BookThumb(Clone)#1");
+        Assert.DoesNotContain("anim=", Game.Describe(Shown));
+        Tap("Btn_Close");
         Tap("Btn_Back");
         Wait(1.5);
         Assert.Equal("Menu", Scene);

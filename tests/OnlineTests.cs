@@ -92,8 +92,8 @@ public class OnlineTests : GameTest
             foreach (Peer p in new[] { a, b })
             {
                 p.Send("wait 0.5", "look 03_Chara(Clone)", "look 05_Chara(Clone)", "look Stage");
-                p.Expect("03_Chara(Clone): sprite=chara03 at (-780.0, -180.0)");
-                p.Expect("05_Chara(Clone): sprite=chara05 at (780.0, -180.0)");
+                p.Expect("at (-780.0, -180.0)", p.Expect("03_Chara(Clone): sprite=chara03"));
+                p.Expect("at (780.0, -180.0)", p.Expect("05_Chara(Clone): sprite=chara05"));
                 p.Expect("Stage02(Clone): sprite=stage02_background");
             }
             for (int i = 0; i < 12; i++) a.Send("key Drop Block", "wait 0.4", i % 2 == 0 ? "key Move Block(Right)" : "key Move Block(Left)", "wait 0.4");

@@ -41,12 +41,12 @@ namespace UnityEngine
         public RuntimeAnimatorController(string name) { this.name = name; }
     }
 
-    /// <summary>Records the triggers and flags it is given.</summary>
+    /// <summary>Records the triggers and flags it is given; a copy starts with none.</summary>
     public class Animator : Behaviour
     {
         public RuntimeAnimatorController runtimeAnimatorController;
-        public readonly Dictionary<string, bool> Bools = new Dictionary<string, bool>();
-        public string LastTrigger;
+        [System.NonSerialized] public readonly Dictionary<string, bool> Bools = new Dictionary<string, bool>();
+        [System.NonSerialized] public string LastTrigger;
         public void SetTrigger(string name) { LastTrigger = name; }
         public void SetBool(string name, bool value) { Bools[name] = value; }
     }
