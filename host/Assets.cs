@@ -11,6 +11,8 @@ namespace Host
         public static GameObject Global;
         /// <summary>The stages' music, at StageIndex - 1.</summary>
         public static readonly List<AudioClip> StageBGM = new List<AudioClip>();
+        /// <summary>Character select's lists of characters and stages, which the online controller holds too.</summary>
+        public static GameObject CharaList, StageList;
 
         public static void Register()
         {
@@ -21,6 +23,14 @@ namespace Host
 
             Data.Register();
             Global.GetComponent<_GLOBAL>().UnitList = new List<GameObject>(Data.Stages[1].GetComponent<StageSet>().UnitList);
+            CharaList = Player.MakePrefab(Make.Obj("CharaList"));
+            CharaList.Add<CharaList>(c =>
+            {
+                c.CharacterList = new List<GameObject>(Data.Characters);
+                c.CharaCount = Data.Characters.Count;
+            });
+            StageList = Player.MakePrefab(Make.Obj("StageList"));
+            StageList.Add<StageList>(s => s.AllStageList = new List<GameObject>(Data.Stages));
             foreach (string bgm in new[] { "Title", "AnySel", "Story", "Book", "ED" })
             {
                 Resources.Register("Audio/" + bgm, new AudioClip(bgm));

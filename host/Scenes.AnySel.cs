@@ -13,14 +13,8 @@ namespace Host
             Camera();
             ButtonSound();
             AnySel sel = Make.Obj("AnySel", tag: "MainCS").Add<AnySel>(a => a._GLOBAL = Assets.Global);
-            sel.CharaList = Make.Obj("CharaList");
-            sel.CharaList.Add<CharaList>(c =>
-            {
-                c.CharacterList = new List<GameObject>(Data.Characters);
-                c.CharaCount = Data.Characters.Count;
-            });
-            sel.StageList = Make.Obj("StageList");
-            sel.StageList.Add<StageList>(s => s.AllStageList = new List<GameObject>(Data.Stages));
+            sel.CharaList = Assets.CharaList;
+            sel.StageList = Assets.StageList;
             sel.EndlessChara = Data.EndlessChara;
 
             sel.ViewCharacterSelect = Make.Picture("ViewCharacterSelect", null, "character_select");

@@ -73,7 +73,7 @@ namespace Host
             manager.Btn_NetworkMessClose = Make.Button("Btn_NetworkMessClose", manager.ViewNetworkMess, "close", manager.MatchMakerStop, 300, -150);
             GameObject player = Make.Obj("OnLineControler");
             player.Add<UnityEngine.Networking.NetworkIdentity>();
-            player.Add<OnLineControler>();
+            player.Add<OnLineControler>(o => { o.CharaList = Assets.CharaList; o.StageList = Assets.StageList; });
             manager.playerPrefab = Player.MakePrefab(player);
             manager.spawnPrefabs = new List<GameObject>(Data.Units);
         }

@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 using UnityEngine.Networking;
 
@@ -13,6 +14,9 @@ public class OnLineControler : NetworkBehaviour
     public GameObject SelectChara01;
     public GameObject SelectChara02;
     public GameObject SelectStage;
+    //! 選択肢のリスト（どのシーンにいても相手の選択を受け取れるように）
+    public GameObject CharaList;
+    public GameObject StageList;
 
     public override void OnStartClient()
     {
@@ -52,14 +56,14 @@ public class OnLineControler : NetworkBehaviour
         CallCommand("CmdSetChara01", CIndex);
     }
     [Command] void CmdSetChara01(int CIndex) { CallRpc("RpcSetChara01", CIndex); }
-    [ClientRpc] void RpcSetChara01(int CIndex) { SelectChara01 = MainCS.GetComponent<AnySel>().CharaList.GetComponent<CharaList>().CharacterList[CIndex]; }
+    [ClientRpc] void RpcSetChara01(int CIndex) { SelectChara01 = CharaList.GetComponent<CharaList>().CharacterList[CIndex]; }
 
     public void SetChara02(int CIndex)
     {
         CallCommand("CmdSetChara02", CIndex);
     }
     [Command] void CmdSetChara02(int CIndex) { CallRpc("RpcSetChara02", CIndex); }
-    [ClientRpc] void RpcSetChara02(int CIndex) { SelectChara02 = MainCS.GetComponent<AnySel>().CharaList.GetComponent<CharaList>().CharacterList[CIndex]; }
+    [ClientRpc] void RpcSetChara02(int CIndex) { SelectChara02 = CharaList.GetComponent<CharaList>().CharacterList[CIndex]; }
 
     //! ステージと一緒にそのユニットも両方で揃える
     public void SetStage(int SIndex)
@@ -70,7 +74,7 @@ public class OnLineControler : NetworkBehaviour
     [ClientRpc]
     void RpcSetStage(int SIndex)
     {
-        SelectStage = MainCS.GetComponent<AnySel>().StageList.GetComponent<StageList>().AllStageList[SIndex];
+        SelectStage = StageList.GetComponent<StageList>().AllStageList[SIndex];
         G.UnitList = SelectStage.GetComponent<StageSet>().UnitList;
     }
 
@@ -85,8 +89,15 @@ public class OnLineControler : NetworkBehaviour
         G.CharaSelect++;
         if (G.CharaSelect == 2)
         {
-            MainCS.GetComponent<AnySel>().TapNextBtn();
+            StartCoroutine(NextToStage());
         }
+    }
+
+    //! 決定した側が待ちメッセージを出し終えた次のフレームでステージ選択へ
+    private IEnumerator NextToStage()
+    {
+        yield return null;
+        MainCS.GetComponent<AnySel>().TapNextBtn();
     }
 
     //! ホストがステージを決めたら2人ともバトルへ
@@ -176,7 +187,7 @@ public class OnLineControler : NetworkBehaviour
     [ClientRpc]
     void RpcUnitDown(NetworkInstanceId netId)
     {
-        GameObject Unit = NetworkServer.FindLocalObject(netId);
+        GameObject Unit = ClientScene.FindLocalObject(netId);
         if (Unit)
         {
             Unit.GetComponent<CharacterSet>().UnitDown(true);

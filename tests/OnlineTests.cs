@@ -1,6 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using Host;
@@ -114,29 +118,105 @@ public class OnlineTests : GameTest
         }
     }
 
-    [Fact]
-    public void RandomMatchPairsTwoSearchingPlayers()
+    void WaitForServer(string text)
     {
+        Stopwatch clock = Stopwatch.StartNew();
+        while (!Output.ToString().Contains(text))
+        {
+            Assert.True(clock.Elapsed.TotalSeconds < 20, "no \"" + text + "\" from the server");
+            Thread.Sleep(50);
+        }
+    }
+
+    [Fact]
+    public void RandomMatchSkipsTheRoomOfAPlayerWhoQuitAndPairsTwoSearchingPlayers()
+    {
+        using (Peer gone = new Peer())
         using (Peer a = new Peer())
         using (Peer b = new Peer())
         {
+            ToOnlineView(gone);
             ToOnlineView(a);
             ToOnlineView(b);
-            a.Send("tap Btn_RandomMatch");
-            Stopwatch clock = Stopwatch.StartNew();
-            while (!Output.ToString().Contains("/create name=random_"))
-            {
-                Assert.True(clock.Elapsed.TotalSeconds < 10);
-                Thread.Sleep(50);
-            }
+            gone.Send("tap Btn_RandomMatch");
+            WaitForServer("/create name=random_");
+            gone.Quit();
+            WaitForServer("closed, its host has left");
+            a.Send("tap Btn_RandomMatch", "wait 1", "look NetworkMessText");
+            a.Expect("text=\"Waiting for an opponent...\"");
             b.Send("tap Btn_RandomMatch");
             a.Expect("scene: AnySel");
             b.Expect("scene: AnySel");
         }
     }
 
+    /// <summary>Opens a match on the stand-in matchmaker, as a host at that port would.</summary>
+    static void OpenMatch(string name, int port)
+    {
+        using (HttpClient client = new HttpClient(new HttpClientHandler { Proxy = new WebProxy(ServerUrl) }))
+        {
+            FormUrlEncodedContent form = new FormUrlEncodedContent(new Dictionary<string, string> { ["name"] = name, ["size"] = "2", ["address"] = "127.0.0.1:" + port });
+            client.PostAsync("http://matchmaker.example/create", form).Result.EnsureSuccessStatusCode();
+        }
+    }
+
     [Fact]
-    public void GameOverCountsTheOnlineStatisticsAndSendsThem()
+    public void JoiningARoomWhoseHostCannotBeReachedShowsTheNetworkError()
+    {
+        TcpListener closed = new TcpListener(IPAddress.Loopback, 0);
+        closed.Start();
+        int port = ((IPEndPoint)closed.LocalEndpoint).Port;
+        closed.Stop();
+        OpenMatch("unreachable", port);
+        StartToMenu();
+        Tap("Btn_Online");
+        Game.Type("RoomNameInput", "unreachable");
+        Tap("Btn_SearchRoom");
+        WaitUntil(() => Find("ViewNetworkError") != null);
+        Assert.Equal("Network error.\r\nWill return to the main menu.", Find<Text>("NetworkErrorText").text);
+        Tap("Btn_NetworkErrorClose");
+        Wait(1.5);
+        Assert.Equal("Menu", Scene);
+    }
+
+    [Fact]
+    public void AsTheClientAPickSentBeforeSelectArrivesAndAUnitTheHostDownsFalls()
+    {
+        StartToMenu();
+        TcpListener host = new TcpListener(IPAddress.Loopback, 0);
+        host.Start();
+        OpenMatch("raw", ((IPEndPoint)host.LocalEndpoint).Port);
+        Tap("Btn_Online");
+        Game.Type("RoomNameInput", "raw");
+        Tap("Btn_SearchRoom");
+        WaitUntil(() => host.Pending());
+
+        // The hosting player, speaking the networking stand-in's lines over loopback: its own
+        // controller (1), this player's (2), and its pick sent while this player is on Menu.
+        using (TcpClient other = host.AcceptTcpClient())
+        {
+            StreamWriter writer = new StreamWriter(other.GetStream()) { AutoFlush = true };
+            writer.WriteLine("spawn\t1\t-1\t0\t0\tFalse\nspawn\t2\t-1\t0\t0\tTrue\nrpc\t1\t0\tRpcSetChara01\t2");
+            WaitUntil(() => Scene == "AnySel");
+            Assert.DoesNotContain("Exception", Output.ToString());
+            Wait(0.2);
+            writer.WriteLine("rpc\t2\t0\tRpcSetChara02\t4\nrpc\t1\t0\tRpcSetStage\t2\nrpc\t1\t0\tRpcMoveBattle");
+            WaitUntil(() => Scene == "Battle");
+            Battle battle = GameObject.FindGameObjectWithTag("MainCS").GetComponent<Battle>();
+            Assert.Equal(("03_Chara(Clone)", "05_Chara(Clone)"), (battle.Player01.name, battle.Player02.name));
+
+            writer.WriteLine("spawn\t3\t0\t300\t-180\tFalse\t0\t0\t0");
+            WaitUntil(() => Find("09_Unit(Clone)") != null);
+            CharacterSet unit = Find<CharacterSet>("09_Unit(Clone)");
+            writer.WriteLine("rpc\t1\t0\tRpcUnitDown\t3");
+            WaitUntil(() => unit.IsDown);
+            Assert.True(unit.GetComponent<Animator>().Bools["Lose"]);
+        }
+        host.Stop();
+    }
+
+    [Fact]
+    public void AsTheHostThePicksLeadToAClearStageScreenAndGameOverCountsTheOnlineStatistics()
     {
         StartToMenu();
         PlayerPrefs.SetInt("NowLose", 2);
@@ -160,11 +240,12 @@ public class OnlineTests : GameTest
                 if (words[0] == "spawn" && words[5] == "True") own = words[1];
             }
             writer.WriteLine("cmd\t" + own + "\t0\tCmdSetChara02\t4");
+            writer.WriteLine("cmd\t" + own + "\t0\tCmdCharaCountUp");
+            WaitUntil(() => Global.CharaSelect == 1);
             Tap("CThumb_3");
             Tap("Btn_OK");
-            writer.WriteLine("cmd\t" + own + "\t0\tCmdCharaCountUp");
-            WaitUntil(() => Find("ViewStageSelect") != null);
-            Wait(0.2);
+            Assert.NotNull(Find("ViewStageSelect"));
+            Assert.Null(Find("ViewNetworkMess"));
             Tap("Btn_Next");
             Wait(1.5);
             Assert.Equal("Battle", Scene);

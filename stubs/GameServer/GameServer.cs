@@ -1,6 +1,6 @@
 // Stand-in for the game's web servers (game-server.example, app-server.example) and the engine's
 // matchmaker (matchmaker.example): it keeps each user's latest fields by uid, logs every request,
-// answers the maintenance and app-version checks, and keeps the open matches. The game reaches it through the standard http_proxy setting. Not the real servers; see
+// answers the maintenance and app-version checks, and keeps the open matches while their hosts stay connected. The game reaches it through the standard http_proxy setting. Not the real servers; see
 // README.
 using System;
 using System.Collections.Concurrent;
@@ -86,6 +86,13 @@ public static class GameServer
             string device = request.Query["device"], version = request.Query["ver"];
             bool newer = AppVersions.TryGetValue(device ?? "", out string latest) && Newer(latest, version);
             await context.Response.WriteAsync(newer ? "update " + latest : "0");
+        }
+        else if (request.Host.Host == "matchmaker.example" && page == "host")
+        {
+            // The match's host stays connected while it hosts; the match goes when it leaves.
+            try { await Task.Delay(Timeout.Infinite, context.RequestAborted); }
+            catch (OperationCanceledException) { }
+            if (ulong.TryParse(request.Query["id"], out ulong id) && matches.TryRemove(id, out _)) Console.WriteLine("game server: match " + id + " closed, its host has left");
         }
         else if (request.Host.Host == "matchmaker.example")
         {

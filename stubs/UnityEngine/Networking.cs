@@ -2,8 +2,8 @@
 // port and one client connects to it. The server spawns objects on every peer, sends SyncVars to
 // the clients, runs commands (client to server) and RPCs (server to every client). No code is
 // woven: a script calls CallCommand and CallRpc with the name of a [Command] or [ClientRpc]
-// method. The matchmaker is the stand-in web server's, reached like every other web request. Not
-// the engine; see README.
+// method. The matchmaker is the stand-in web server's, reached like every other web request; the
+// hosting process stays connected to it, so a match goes with its host. Not the engine; see README.
 using System;
 using System.Collections;
 using System.Collections.Concurrent;
@@ -144,6 +144,8 @@ namespace UnityEngine.Networking
         internal static readonly Dictionary<uint, NetworkIdentity> objects = new Dictionary<uint, NetworkIdentity>();
         internal static NetworkManager manager;
         static uint nextId;
+        static CancellationTokenSource hosting;
+        static readonly System.Net.Http.HttpClient relay = new System.Net.Http.HttpClient { Timeout = Timeout.InfiniteTimeSpan };
 
         internal static bool Server { get { return listener != null; } }
 
@@ -247,8 +249,19 @@ namespace UnityEngine.Networking
             objects.Clear();
         }
 
+        /// <summary>While this process hosts the match it stays connected to the matchmaker, as the
+        /// engine's host stays on its relay: the matchmaker drops the match once that connection ends.</summary>
+        internal static void Host(string url)
+        {
+            if (!Server) return;
+            hosting = new CancellationTokenSource();
+            relay.GetAsync(url, System.Net.Http.HttpCompletionOption.ResponseHeadersRead, hosting.Token).ContinueWith(t => t.Exception);
+        }
+
         internal static void Stop()
         {
+            hosting?.Cancel();
+            hosting = null;
             listener?.Stop();
             listener = null;
             foreach (NetworkConnection c in remotes) c.Close();
@@ -297,7 +310,8 @@ namespace UnityEngine.Networking
         {
             Net.Stop();
             TcpClient tcp = new TcpClient();
-            tcp.Connect(info.address, info.port);
+            try { tcp.Connect(info.address, info.port); }
+            catch (SocketException) { OnClientDisconnect(null); return; }
             Net.client = new NetworkConnection(0, tcp, Net.inbox);
             OnClientConnect(Net.client);
         }
@@ -325,7 +339,11 @@ namespace UnityEngine.Networking
 
         /// <summary>Makes the object on every peer; it must be a copy of one of the manager's spawnPrefabs.</summary>
         public static void Spawn(GameObject obj) { Net.Spawn(obj, null); }
+    }
 
+    public static class ClientScene
+    {
+        /// <summary>This peer's copy of a spawned object.</summary>
         public static GameObject FindLocalObject(NetworkInstanceId netId)
         {
             return Net.objects.TryGetValue(netId.Value, out NetworkIdentity id) && id ? id.gameObject : null;
@@ -370,7 +388,11 @@ namespace UnityEngine.Networking.Match
             form.AddField("name", matchName);
             form.AddField("size", (int)matchSize);
             form.AddField("address", publicClientAddress);
-            return StartCoroutine(Request("create", form, (ok, text) => callback(ok, ok ? "" : text, ok ? Info(publicClientAddress, text) : null)));
+            return StartCoroutine(Request("create", form, (ok, text) =>
+            {
+                if (ok) Net.Host(Url + "host?id=" + text);
+                callback(ok, ok ? "" : text, ok ? Info(publicClientAddress, text) : null);
+            }));
         }
 
         public Coroutine ListMatches(int startPageNumber, int resultPageSize, string matchNameFilter, bool filterOutPrivateMatchesFromResults, int eloScoreTarget, int requestDomain, DataResponseDelegate<List<MatchInfoSnapshot>> callback)
