@@ -139,7 +139,7 @@ public class OnlineTests : GameTest
             ToOnlineView(a);
             ToOnlineView(b);
             gone.Send("tap Btn_RandomMatch");
-            WaitForServer("/create name=random_");
+            WaitForServer("/host?id=");
             gone.Quit();
             WaitForServer("closed, its host has left");
             a.Send("tap Btn_RandomMatch", "wait 1", "look NetworkMessText");
