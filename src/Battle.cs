@@ -138,13 +138,14 @@ public class Battle : MySceneManager
         //! 負けた側のユニットは倒れ、どのユニットももう動かず攻撃も数えもされない
         foreach (Transform Unit in P.AllUnits.transform)
         {
-            if (Unit.GetComponent<CharacterSet>() && Unit.GetComponent<CharacterSet>().PType == Ptype)
+            CharacterSet Set = Unit.GetComponent<CharacterSet>();
+            if (Set)
             {
-                Unit.GetComponent<CharacterSet>().NetworkisBlow02 = 1;
-            }
-            if (Unit.GetComponent<CharacterSet>())
-            {
-                Unit.GetComponent<CharacterSet>().FlgActive = false;
+                Set.FlgActive = false;
+                if (Set.PType == Ptype)
+                {
+                    Set.NetworkisBlow02 = 1;
+                }
             }
         }
 
