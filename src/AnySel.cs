@@ -274,8 +274,8 @@ public class AnySel : MySceneManager
 
 		// This relies on the scene's UnitList having at least as many slots as the stage's
 		// UnitList.
-		for(int i = 0; i < SList[SIndex].GetComponent<StageSet>().UnitList.Count;i++){
-			UnitList[i].GetComponent<SpriteRenderer>().sprite = SList[SIndex].GetComponent<StageSet>().UnitList[i].GetComponent<CharacterSet>().SThumbnail2;
+		for(int i = 0; i < UnitList.Count;i++){
+			UnitList[i].GetComponent<SpriteRenderer>().sprite = i < SList[SIndex].GetComponent<StageSet>().UnitList.Count ? SList[SIndex].GetComponent<StageSet>().UnitList[i].GetComponent<CharacterSet>().SThumbnail2 : null;
 		}
 
 		_GLOBAL.GetComponent<_GLOBAL>().SelectStage = null;

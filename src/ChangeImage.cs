@@ -138,7 +138,7 @@ public class ChangeImage : MonoBehaviour
     //! 画像を消す
     public void DeleteImage()
     {
-        gameObject.GetComponent<SpriteRenderer>().sprite = null;
+        ChangeObjectImage(null);
     }
     //! 指定したイメージに変更
     //! イメージはインデックスで指定する。存在しないインデックスはデフォルト画像に変更する。

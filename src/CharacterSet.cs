@@ -395,15 +395,14 @@ public class CharacterSet : NetworkBehaviour {
         //ふきだし
         ShowBalloon(Balloon_DamageList);
 
-        // A player attack unit hit with 0 damage keeps its IsAttack state; every other hit cancels
-        // the running attack.
+        // A player attack unit hit with 0 damage keeps its running attack; every other hit cancels
+        // it.
         if (CType == 1 && AType == 2 && Damage == 0) {
         } else {
             IsAttack = false;
+            ResetCoroutine(CoroutineAttack01);
+            ResetCoroutine(CoroutineSkillAttack01);
         }
-
-        ResetCoroutine(CoroutineAttack01);
-        ResetCoroutine(CoroutineSkillAttack01);
 
         Hp = Hp - Damage;
 
@@ -510,8 +509,7 @@ public class CharacterSet : NetworkBehaviour {
 
         yield return new WaitForSeconds(AE01_DispStart);
 
-        // A hit or fall during the wind-up cancels the effect, and IsAttack is then cleared by
-        // WaitDamage instead of here.
+        // A hit or fall during the wind-up cancels the effect and ends the attack.
         if ((!IsDamage) && (!IsDown)) //ダメージを受けている途中ではない
         {
 
@@ -523,8 +521,8 @@ public class CharacterSet : NetworkBehaviour {
 
             //攻撃後の時間
             yield return new WaitForSeconds(AttackInterval);
-            IsAttack = false;
         }
+        IsAttack = false;
     }
 
     /*======================スキル系=========================*/
@@ -573,8 +571,8 @@ public class CharacterSet : NetworkBehaviour {
 
             //攻撃後の時間
             yield return new WaitForSeconds(AttackInterval - SE01_DispStart);
-            IsAttack = false;
         }
+        IsAttack = false;
     }
 
     /*====================必殺系==============================*/
@@ -704,7 +702,7 @@ public class CharacterSet : NetworkBehaviour {
     /*=====================　ネットワーク　====================================*/
     public override void OnStartClient()
     {
-        base.OnStartLocalPlayer();
+        base.OnStartClient();
 
         float getX = gameObject.transform.position.x;
 

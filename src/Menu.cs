@@ -554,12 +554,12 @@ public class Menu : MySceneManager
 		{
 			//Twitterに渡す文書
 			string TwitterURL = "https://twitter.com/intent/tweet?text="
-				+ text
-				+ "&url=" + url			// アプリのURL
-				+ "&hashtags=" + getText;
+				+ WWW.EscapeURL(text)
+				+ "&url=" + WWW.EscapeURL(url)			// アプリのURL
+				+ "&hashtags=" + WWW.EscapeURL(getText);
 
-			// On WebGL the tab is opened through browser JavaScript, and the share URL is built
-			// from the raw strings without EscapeURL.
+			// On WebGL the tab is opened through browser JavaScript, so the escaped URL keeps the
+			// text's quotes out of the script.
 			Application.ExternalEval(string.Format("window.open('{0}','_blank')", TwitterURL));
 
 		}

@@ -842,7 +842,7 @@ public class Puzzle : MonoBehaviour
                 if (Ptype == -PlayerSide && ListType == 1 && Increa < 0)
                 {
                     Summon_Damage_P += CPU.Summon_Damage_P;
-                    if (CPU.Summon_Damage == true && CPU.Summon_Damage_P > UnityEngine.Random.Range(0, 99))
+                    if (CPU.Summon_Damage == true && Summon_Damage_P > UnityEngine.Random.Range(0, 99))
                     {
                         Summon_Damage_P = Summon_Damage_P - 100;
                         SummonUnit(SummonUnitID(), 550 * PlayerSide, -PlayerSide);
@@ -2377,7 +2377,7 @@ public class Puzzle : MonoBehaviour
             // A three-block group cannot start at column 13, so it is stepped one column left.
             if (SelectPanelCol == MaxCol - 2)
             {
-                SelectPanelLeft();
+                SelectPanelLeftBtn();
             }
         }
         else

@@ -95,7 +95,7 @@ public class PuzzleBlock : MonoBehaviour
             FlgActive = true;
 
             //! 過去の位置情報を後ろへ送る
-            for (int i = 0; i < PastPosY.Count - 1; i++)
+            for (int i = PastPosY.Count - 2; i >= 0; i--)
             {
                 //! i番目要素にその前のを読み込む
                 PastPosY[i + 1] = PastPosY[i];

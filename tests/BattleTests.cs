@@ -11,11 +11,12 @@ public class BattleTests : GameTest
     Puzzle puzzle;
     Battle battle;
 
-    /// <summary>From the start through CPU select (first character, first stage) until the board runs,
-    /// with the CPU made to do nothing unless a test wants it.</summary>
-    void StartBattle(bool cpu = false)
+    /// <summary>From the start through CPU select (first character unless another thumbnail is given,
+    /// first stage) until the board runs, with the CPU made to do nothing unless a test wants it.</summary>
+    void StartBattle(bool cpu = false, string thumbnail = null)
     {
         StartToSelect("Btn_CPU");
+        if (thumbnail != null) Tap(thumbnail);
         Tap("Btn_Next");
         Tap("Btn_Next");
         Tap("Btn_Next");
@@ -83,6 +84,16 @@ public class BattleTests : GameTest
             Blocks.Select(b => (b.transform.position.x, b.transform.position.y)).OrderBy(p => p));
         Assert.Equal(new[] { "chara11_block", "chara09_block", "chara10_block" }, Blocks.OrderBy(b => b.transform.position.x).ThenBy(b => b.transform.position.y).Where(b => b.transform.position.y < 50).Select(b => b.GetComponent<SpriteRenderer>().sprite.name));
 
+        Input.Press("3Block");
+        for (int i = 0; i < 13; i++) { Wait(0.02); Input.Press("Move Block(Right)"); }
+        Wait(0.02);
+        Assert.Equal(288f, Find("PanelShadow01").transform.position.x);
+        Input.Press("Drop Block");
+        Wait(0.02);
+        Tap("Block3_Btn");
+        Wait(0.3);
+        Assert.Equal((240f, 336f), (Find("PanelShadow01").transform.position.x, Find("PanelShadow03").transform.position.x));
+
         Tap("Block3_Btn");
         Assert.Null(Find("PanelShadow03"));
         Assert.Equal(1, PlayerPrefs.GetInt("Block3"));
@@ -98,6 +109,26 @@ public class BattleTests : GameTest
         Tap("Btn_Next");
         Wait(2.7);
         Assert.Null(Find("PanelShadow03"));
+    }
+
+    [Fact]
+    public void ABlockLeftOverAClearIsTakenAsSettledOnlyWhereItLands()
+    {
+        StartBattle();
+        Drop(0, 0, 2);
+        Next(0, 3, 4);
+        Input.Press("Drop Block");
+        Wait(0.9);
+        PuzzleBlock over = Blocks.Single(b => b.transform.position.x == -288f && b.transform.position.y > 72).GetComponent<PuzzleBlock>();
+        List<bool> falling = new List<bool>();
+        for (int i = 0; i < 100; i++)
+        {
+            Wait(0.02);
+            if (over.transform.position.y > 48 && over.transform.position.y < 95) falling.Add(over.FlgActive);
+        }
+        Assert.NotEmpty(falling);
+        Assert.All(falling, Assert.True);
+        Assert.Equal((48f, false), (over.transform.position.y, over.FlgActive));
     }
 
     List<CharacterSet> Units(int side) { return puzzle.AllUnits.transform.Cast<Transform>().Select(t => t.GetComponent<CharacterSet>()).Where(u => u && u.PType == side).ToList(); }
@@ -168,6 +199,20 @@ public class BattleTests : GameTest
         Assert.Contains(Player.Objects, g => g.name == "C21_Effect_Attack01(Clone)");
         Wait(3);
         Assert.True(target.IsDown || target.Hp < target.MaxHP);
+    }
+
+    [Fact]
+    public void AnAttackingPlayerTouchedByALeaperAttacksAgain()
+    {
+        StartBattle(thumbnail: "CThumb_2");
+        Animator mine = battle.Player01.GetComponent<Animator>();
+        puzzle.SummonUnit(2, -800, -1);
+        CharacterSet leaper = Units(-1)[0];
+        for (int i = 0; i < 150 && !leaper.IsDown; i++) Wait(0.02);
+        Assert.Equal("Damage", mine.LastTrigger);
+        bool attacked = false;
+        for (int i = 0; i < 150; i++) { Wait(0.02); attacked |= mine.LastTrigger == "Attack"; }
+        Assert.True(attacked);
     }
 
     [Fact]

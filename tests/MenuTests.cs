@@ -181,6 +181,15 @@ public class MenuTests : GameTest
     }
 
     [Fact]
+    public void ShareOnWebGlOpensATabWhoseScriptHoldsTheEscapedText()
+    {
+        Application.platform = RuntimePlatform.WebGLPlayer;
+        StartToMenu();
+        Tap("Btn_Share");
+        Assert.Contains("browser eval: window.open('https://twitter.com/intent/tweet?text=%27Tower+defense+%EF%BC%86+Falling+puzzle%27+game+%27Tsukumono%27.&url=http%3A%2F%2Fgames.example%2Ftsukumono%2F&hashtags=Tsukumono','_blank')", Output.ToString());
+    }
+
+    [Fact]
     public void OnlineViewKeepsTheRoomNameClosingStopsMatchingAndBookOpens()
     {
         StartToMenu();
