@@ -395,8 +395,7 @@ public class CharacterSet : NetworkBehaviour {
         //ふきだし
         ShowBalloon(Balloon_DamageList);
 
-        // A player attack unit hit with 0 damage keeps its running attack; every other hit cancels
-        // it.
+        // A 0-damage hit on a player attack unit keeps its running attack; any other hit cancels it.
         if (CType == 1 && AType == 2 && Damage == 0) {
         } else {
             IsAttack = false;

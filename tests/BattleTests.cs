@@ -85,8 +85,8 @@ public class BattleTests : GameTest
         Assert.Equal(new[] { "chara11_block", "chara09_block", "chara10_block" }, Blocks.OrderBy(b => b.transform.position.x).ThenBy(b => b.transform.position.y).Where(b => b.transform.position.y < 50).Select(b => b.GetComponent<SpriteRenderer>().sprite.name));
 
         Input.Press("3Block");
-        for (int i = 0; i < 13; i++) { Wait(0.02); Input.Press("Move Block(Right)"); }
         Wait(0.02);
+        for (int i = 0; i < 13; i++) { Input.Press("Move Block(Right)"); Wait(0.02); }
         Assert.Equal(288f, Find("PanelShadow01").transform.position.x);
         Input.Press("Drop Block");
         Wait(0.02);
