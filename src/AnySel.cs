@@ -64,7 +64,7 @@ public class AnySel : MySceneManager
 			// network controllers are pulled in.
 			if(_GLOBAL.GetComponent<_GLOBAL>().OnLine){
 				OLC = _GLOBAL.GetComponent<_GLOBAL>().OLC;
-				MNM = OLC.GetComponent<OnLineControler>().MNM.GetComponent<MyNetworkManager>();
+				MNM = OLC.MNM.GetComponent<MyNetworkManager>();
 				Btn_Back.SetActive(false);
 				Btn_Next.SetActive(false);
 				Btn_OK.SetActive(true);
@@ -247,7 +247,7 @@ public class AnySel : MySceneManager
 			p = SCount - 1;
 		}
 		
-		GameObject _text = (GameObject)Instantiate ( textPrefab,content2.transform );
+		GameObject _text = Instantiate ( textPrefab,content2.transform );
         _text.GetComponent<Image>().sprite = SList[p].GetComponent<StageSet>().SThumbnail;
 		// The label stores StageIndex, and ClickStageThumb reads it back as SIndex. StageIndex
 		// must therefore equal the stage's position in SList.
@@ -262,7 +262,7 @@ public class AnySel : MySceneManager
 				Num -= SCount;
 			}
 			
-			GameObject _text2 = (GameObject)Instantiate ( textPrefab,content2.transform );
+			GameObject _text2 = Instantiate ( textPrefab,content2.transform );
             _text2.GetComponent<Image>().sprite = SList[Num].GetComponent<StageSet>().SThumbnail;
 			_text2.transform.GetComponentInChildren<Text>().text = SList[Num].GetComponent<StageSet>().StageIndex.ToString();
 			_text2.transform.GetComponent<Button>().onClick.AddListener(()=>{ ClickStageThumb(_text2);});

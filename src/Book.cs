@@ -96,7 +96,7 @@ public class Book : MySceneManager
         }
         for (int i = CIndex; i < MaxCount; ++i)
         {
-            GameObject _text = Instantiate(textPrefab, content.transform) as GameObject;
+            GameObject _text = Instantiate(textPrefab, content.transform);
             if (CType == 1)
             {
                 _text.GetComponent<Image>().sprite = CList[i].GetComponent<CharacterSet>().ZThumbnai;

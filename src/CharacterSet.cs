@@ -367,7 +367,7 @@ public class CharacterSet : NetworkBehaviour {
             // step.
             if (ServerCommand == false)
             {
-                Puzzle.GetComponent<Puzzle>().OLC.GetComponent<OnLineControler>().UnitDown(gameObject.GetComponent<NetworkIdentity>().netId);
+                Puzzle.GetComponent<Puzzle>().OLC.UnitDown(gameObject.GetComponent<NetworkIdentity>().netId);
                 return;
             }
         }
@@ -455,7 +455,7 @@ public class CharacterSet : NetworkBehaviour {
 
         if ((!IsDamage) && (!IsDown)) //ダメージを受けている途中ではない
         {
-            GameObject _attack = Instantiate(AttackEffect01, new Vector2(this.gameObject.transform.position.x, this.gameObject.transform.position.y), Quaternion.identity) as GameObject;
+            GameObject _attack = Instantiate(AttackEffect01, new Vector2(this.gameObject.transform.position.x, this.gameObject.transform.position.y), Quaternion.identity);
             _attack.GetComponent<AttackEffect>().PType = PType;
             _attack.GetComponent<AttackEffect>().MoveStartPos();
             _attack.GetComponent<AttackEffect>().FlgActive = true;
@@ -512,7 +512,7 @@ public class CharacterSet : NetworkBehaviour {
         if ((!IsDamage) && (!IsDown)) //ダメージを受けている途中ではない
         {
 
-            GameObject _attack = Instantiate(AttackEffect01, new Vector2(this.gameObject.transform.position.x, this.gameObject.transform.position.y), Quaternion.identity) as GameObject;
+            GameObject _attack = Instantiate(AttackEffect01, new Vector2(this.gameObject.transform.position.x, this.gameObject.transform.position.y), Quaternion.identity);
             _attack.GetComponent<AttackEffect>().PType = PType;
             _attack.GetComponent<AttackEffect>().MoveStartPos();
             _attack.GetComponent<AttackEffect>().FlgActive = true;
@@ -553,7 +553,7 @@ public class CharacterSet : NetworkBehaviour {
         if ((!IsDamage) && (!IsDown)) //ダメージを受けている途中ではない
         {
 
-            GameObject _SkillEffect = Instantiate(SkillEffect01, new Vector2(this.gameObject.transform.position.x, this.gameObject.transform.position.y), Quaternion.identity) as GameObject;
+            GameObject _SkillEffect = Instantiate(SkillEffect01, new Vector2(this.gameObject.transform.position.x, this.gameObject.transform.position.y), Quaternion.identity);
             _SkillEffect.GetComponent<AttackEffect>().PType = PType;
             _SkillEffect.GetComponent<AttackEffect>().MoveStartPos();
             _SkillEffect.GetComponent<AttackEffect>().FlgActive = true;
@@ -561,7 +561,7 @@ public class CharacterSet : NetworkBehaviour {
 
             if (SkillEffect01_Sub)
             {
-                GameObject _SkillEffect_Sub = Instantiate(SkillEffect01_Sub, new Vector2(this.gameObject.transform.position.x, this.gameObject.transform.position.y), Quaternion.identity) as GameObject;
+                GameObject _SkillEffect_Sub = Instantiate(SkillEffect01_Sub, new Vector2(this.gameObject.transform.position.x, this.gameObject.transform.position.y), Quaternion.identity);
                 _SkillEffect_Sub.GetComponent<AttackEffect>().MoveStartPos();
                 Destroy(_SkillEffect_Sub, SE01_DispTime);
             }
@@ -582,8 +582,8 @@ public class CharacterSet : NetworkBehaviour {
         ShowBalloon(Balloon_SSkillList);
 
         // Special effects are placed at the world origin, mirrored by PType for player two.
-        GameObject _SF = Instantiate(SSkillEffect_F, new Vector3(0, 0), Quaternion.identity) as GameObject;
-        GameObject _SB = Instantiate(SSkillEffect_B, new Vector3(0, 0), Quaternion.identity) as GameObject;
+        GameObject _SF = Instantiate(SSkillEffect_F, new Vector3(0, 0), Quaternion.identity);
+        GameObject _SB = Instantiate(SSkillEffect_B, new Vector3(0, 0), Quaternion.identity);
         _SF.transform.localScale = new Vector2(_SF.transform.localScale.x * PType, _SF.transform.localScale.y);
         _SB.transform.localScale = new Vector2(_SB.transform.localScale.x * PType, _SB.transform.localScale.y);
 

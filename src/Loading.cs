@@ -299,7 +299,7 @@ public class Loading : MonoBehaviour
         {
             if (_globalObj.GetComponent<_GLOBAL>().SelectStage.name!=_globalObj.GetComponent<_GLOBAL>().NowAudio.name)
             {
-                NextBGM = gameObject.GetComponent<BGMList>().AllBGMList[(int)_globalObj.GetComponent<_GLOBAL>().SelectStage.GetComponent<StageSet>().StageIndex - 1];
+                NextBGM = gameObject.GetComponent<BGMList>().AllBGMList[_globalObj.GetComponent<_GLOBAL>().SelectStage.GetComponent<StageSet>().StageIndex - 1];
             }
         }
         else

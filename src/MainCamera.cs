@@ -24,7 +24,7 @@ public class MainCamera : MonoBehaviour
         // In that example rectX is -0.167 and the width is 1.333, so the rect spills past both
         // edges.
         float rectX = (1 - scaleWidth) / 2;
-        MainCamera.GetComponent<Camera>().rect = new Rect(rectX, 0, scaleWidth, 1);
+        MainCamera.rect = new Rect(rectX, 0, scaleWidth, 1);
 
         //! 1 より大きい場合のみ設定する
         if (scaleWidth > 1.0f)

@@ -156,7 +156,7 @@ public class PuzzleBlock : MonoBehaviour
         Vector2 Temp = gameObject.transform.position;
         // Effect is spawned at the block's x,y with z = 0 before the block is destroyed, so it
         // outlives the block for 0.55 s.
-        GameObject Bom = Instantiate(Effect_Destroy, new Vector3(Temp.x, Temp.y), Quaternion.identity) as GameObject;
+        GameObject Bom = Instantiate(Effect_Destroy, new Vector3(Temp.x, Temp.y), Quaternion.identity);
         //! 一定時間後消す
         Destroy(Bom, 0.55f);
         //! ブロックを消す
@@ -169,7 +169,7 @@ public class PuzzleBlock : MonoBehaviour
     {
         //! エフェクト生成
         Vector2 Temp = gameObject.transform.position;
-        GameObject Bom = Instantiate(Effect_Destroy2, new Vector3(Temp.x, Temp.y), Quaternion.identity) as GameObject;
+        GameObject Bom = Instantiate(Effect_Destroy2, new Vector3(Temp.x, Temp.y), Quaternion.identity);
         //! 一定時間後消す
         Destroy(Bom, 0.55f);
         //! ブロックを消す
@@ -182,7 +182,7 @@ public class PuzzleBlock : MonoBehaviour
     {
         //! エフェクト生成
         Vector2 Temp = gameObject.transform.position;
-        GameObject Bom = Instantiate(Effect_Destroy3, new Vector3(Temp.x, Temp.y), Quaternion.identity) as GameObject;
+        GameObject Bom = Instantiate(Effect_Destroy3, new Vector3(Temp.x, Temp.y), Quaternion.identity);
         //! 一定時間後消す
         Destroy(Bom, 0.55f);
         //! ブロックを消す

@@ -47,21 +47,21 @@ public class Story : MySceneManager
         NowStory = StoryList.GetComponent<StoryList>().AllStoryList[_GLOBAL.GetComponent<_GLOBAL>().StoryID].GetComponent<StorySet>();
         // A slot with no character keeps the placeholder object, so lines given to that side still
         // change its name text.
-        if (NowStory.GetComponent<StorySet>().Player01)
+        if (NowStory.Player01)
         {
             // The placeholder is replaced by the spawned animation, parented under it, so later
             // ChangeImage calls reach the instance.
-            Player01 = Instantiate(NowStory.GetComponent<StorySet>().Player01.GetComponent<CharacterSet>().StoryAnim, Player01.transform);
+            Player01 = Instantiate(NowStory.Player01.GetComponent<CharacterSet>().StoryAnim, Player01.transform);
             Player01.GetComponent<ChangeImage>().ChangeSpriteImage(0);
         }
 
-        if (NowStory.GetComponent<StorySet>().Player02)
+        if (NowStory.Player02)
         {
-            Player02 = Instantiate(NowStory.GetComponent<StorySet>().Player02.GetComponent<CharacterSet>().StoryAnim, Player02.transform);
+            Player02 = Instantiate(NowStory.Player02.GetComponent<CharacterSet>().StoryAnim, Player02.transform);
             Player02.GetComponent<ChangeImage>().ChangeSpriteImage(0);
         }
         
-        BackgroundImage.GetComponent<SpriteRenderer>().sprite = NowStory.GetComponent<StorySet>().Stage.GetComponent<StageSet>().GetComponent<SpriteRenderer>().sprite;
+        BackgroundImage.GetComponent<SpriteRenderer>().sprite = NowStory.Stage.GetComponent<SpriteRenderer>().sprite;
         // Only story entries 12 and 13 turn on the meramera object.
         if (_GLOBAL.GetComponent<_GLOBAL>().StoryID == 12 || _GLOBAL.GetComponent<_GLOBAL>().StoryID == 13)
         {
@@ -193,9 +193,9 @@ public class Story : MySceneManager
             // scene reloads to play the next entry.
             if (StoryList.GetComponent<StoryList>().AllStoryList[_GLOBAL.GetComponent<_GLOBAL>().StoryID].GetComponent<StorySet>().BattleFlg)
             {
-                _GLOBAL.GetComponent<_GLOBAL>().Player01Chara = NowStory.GetComponent<StorySet>().Player01;
-                _GLOBAL.GetComponent<_GLOBAL>().Player02Chara = NowStory.GetComponent<StorySet>().Player02;
-                _GLOBAL.GetComponent<_GLOBAL>().SelectStage = NowStory.GetComponent<StorySet>().Stage;
+                _GLOBAL.GetComponent<_GLOBAL>().Player01Chara = NowStory.Player01;
+                _GLOBAL.GetComponent<_GLOBAL>().Player02Chara = NowStory.Player02;
+                _GLOBAL.GetComponent<_GLOBAL>().SelectStage = NowStory.Stage;
                 ChangeScene("Battle");
             }
             else
