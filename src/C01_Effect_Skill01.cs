@@ -12,8 +12,8 @@ public class C01_Effect_Skill01 : AttackEffect
 		// knocked back is not flagged again.
 		if (collision.gameObject.tag == "Unit" && collision.gameObject.GetComponent<CharacterSet>().PType != PType && collision.gameObject.GetComponent<CharacterSet>().isBlow02 == 0)
 		{
-			GameObject gameObject = GameObject.FindGameObjectWithTag("Puzzle");
-			if (gameObject.GetComponent<Puzzle>().OLC != null)
+			GameObject puzzle = GameObject.FindGameObjectWithTag("Puzzle");
+			if (puzzle.GetComponent<Puzzle>().OLC != null)
 			{
 			}
 			// Setting the Network-prefixed property lets UNET sync the knock-back state to

@@ -15,9 +15,9 @@ public class C07_Effect_Skill01 : AttackEffect
 	/// </summary>
 	private void FixedUpdate()
 	{
-		Vector2 vector = base.gameObject.transform.position;
+		Vector2 vector = gameObject.transform.position;
 		vector.x += Speed * PType * Time.deltaTime * 50f;
-		base.gameObject.transform.position = vector;
+		gameObject.transform.position = vector;
 	}
 
 	public void OnTriggerEnter2D(Collider2D collision)
@@ -30,14 +30,14 @@ public class C07_Effect_Skill01 : AttackEffect
 		// The burst spawns only when EType is 1 and the hit target is on the other side.
 		if (EType == 1 && (collision.gameObject.tag == "Player" || collision.gameObject.tag == "Unit") && collision.gameObject.GetComponent<CharacterSet>().PType != PType)
 		{
-			Vector2 vector = base.gameObject.transform.position;
+			Vector2 vector = gameObject.transform.position;
 			// Spawned unparented at the hit point, so it stays put even if this projectile moves
 			// or is destroyed.
-			GameObject gameObject = UnityEngine.Object.Instantiate(Effect01, new Vector2(vector.x, vector.y), Quaternion.identity);
+			GameObject _Effect01 = Instantiate(Effect01, vector, Quaternion.identity);
 			// Passing PType gives the burst this side and turns it active.
-			gameObject.GetComponent<C07_Effect_Skill01_02>().AttackStart(PType);
+			_Effect01.GetComponent<C07_Effect_Skill01_02>().AttackStart(PType);
 			// The burst lives half a second.
-			UnityEngine.Object.Destroy(gameObject, 0.5f);
+			Destroy(_Effect01, 0.5f);
 		}
 		base.OnTriggerEnter2D(collision);
 	}

@@ -21,20 +21,20 @@ public class C08_Effect_Skill01 : AttackEffect
 	{
 		GetComponent<AudioSource>().PlayOneShot(GetComponent<AudioSource>().clip);
 		// Parented to this object, so destroying this object early also removes the pieces.
-		GameObject _Effect01 = UnityEngine.Object.Instantiate(Effect01, base.gameObject.transform);
+		GameObject _Effect01 = Instantiate(Effect01, gameObject.transform);
 		_Effect01.GetComponent<C08_Effect_Skill01_02>().AttackStart(PType);
 		// Pieces live 2s, the last 2.2s, so the last spawned, 0.2s later, disappears 0.4s after
 		// the first.
-		UnityEngine.Object.Destroy(_Effect01, 2f);
+		Destroy(_Effect01, 2f);
 		yield return new WaitForSeconds(0.1f);
 		GetComponent<AudioSource>().PlayOneShot(GetComponent<AudioSource>().clip);
-		GameObject _Effect02 = UnityEngine.Object.Instantiate(Effect02, base.gameObject.transform);
+		GameObject _Effect02 = Instantiate(Effect02, gameObject.transform);
 		_Effect02.GetComponent<C08_Effect_Skill01_02>().AttackStart(PType);
-		UnityEngine.Object.Destroy(_Effect02, 2f);
+		Destroy(_Effect02, 2f);
 		yield return new WaitForSeconds(0.1f);
 		GetComponent<AudioSource>().PlayOneShot(GetComponent<AudioSource>().clip);
-		GameObject _Effect03 = UnityEngine.Object.Instantiate(Effect03, base.gameObject.transform);
+		GameObject _Effect03 = Instantiate(Effect03, gameObject.transform);
 		_Effect03.GetComponent<C08_Effect_Skill01_02>().AttackStart(PType);
-		UnityEngine.Object.Destroy(_Effect03, 2.2f);
+		Destroy(_Effect03, 2.2f);
 	}
 }

@@ -15,8 +15,8 @@ public class C08_Effect_Skill01_02 : AttackEffect
 	{
 		PType = PTypeA;
 		// PTypeA mirrors the horizontal push and the spin; the vertical push is always upward.
-		base.gameObject.GetComponent<Rigidbody2D>().AddForce(new Vector2(VectorX * PTypeA, VectorY));
-		base.gameObject.GetComponent<Rigidbody2D>().AddTorque(Torque * PTypeA);
+		gameObject.GetComponent<Rigidbody2D>().AddForce(new Vector2(VectorX * PTypeA, VectorY));
+		gameObject.GetComponent<Rigidbody2D>().AddTorque(Torque * PTypeA);
 		FlgActive = true;
 	}
 }
