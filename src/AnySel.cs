@@ -316,9 +316,7 @@ public class AnySel : MySceneManager
 	public void ClickStageThumb(GameObject button){
 		Btn_NextStage.GetComponent<AudioSource>().PlayOneShot(Btn_NextStage.GetComponent<AudioSource>().clip);
 		
-		int index = int.Parse(button.GetComponentInChildren<Text>().text);
-
-		SIndex = index;
+		SIndex = int.Parse(button.GetComponentInChildren<Text>().text);
 		
         UpdateSList();
 	}

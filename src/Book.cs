@@ -195,7 +195,6 @@ public class Book : MySceneManager
         if (!ViewDetail.activeSelf)
         {
             ViewDetail.GetComponent<ObjectControl>().FadeIn(ViewDetail, 0.1f);
-            GameObject Puzzle = GameObject.FindGameObjectWithTag("Puzzle");
 
             if (SelectCtype == 1)
             {

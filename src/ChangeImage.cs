@@ -91,8 +91,7 @@ public class ChangeImage : MonoBehaviour
                 {
                     // Lang indexes directly; the list needs an entry for every language value, or
                     // this throws.
-                    Sprite Image = DefaultImageList[0].Lang[Lang];
-                    ChangeObjectImage(Image);
+                    ChangeObjectImage(DefaultImageList[0].Lang[Lang]);
                 }
             }
             else if (Device == 0 || Device == 1)

@@ -102,8 +102,7 @@ public class ChangeText : MonoBehaviour
                 }
                 else
                 {
-                    string Text = DefaultTextList[0].Lang[Lang];
-                    ChangeObjectText(Text);
+                    ChangeObjectText(DefaultTextList[0].Lang[Lang]);
                 }
             }
             else if (Device == 0 || Device == 1)

@@ -174,8 +174,7 @@ public class CharacterSet : NetworkBehaviour {
             }
         }
 
-        GameObject GLOBAL = GameObject.FindGameObjectWithTag("_GLOBAL");
-        Lang = GLOBAL.GetComponent<_GLOBAL>().Lang;
+        Lang = GameObject.FindGameObjectWithTag("_GLOBAL").GetComponent<_GLOBAL>().Lang;
 
     }
 
@@ -646,15 +645,11 @@ public class CharacterSet : NetworkBehaviour {
     public void MoveStartPos(int type) {
         PType = type;
 
-        int player01 = LayerMask.NameToLayer("Player01");
-        int player02 = LayerMask.NameToLayer("Player02");
-
         if (PType == 1) { gameObject.layer = LayerMask.NameToLayer("Player01"); }
         else { gameObject.layer = LayerMask.NameToLayer("Player02"); }
 
         if (Puzzle == null) { Puzzle = GameObject.FindGameObjectWithTag("Puzzle"); }
 
-        float getX = gameObject.transform.position.x;
         float getY = gameObject.transform.position.y;
 
         //親等の設定

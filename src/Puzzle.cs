@@ -1904,11 +1904,10 @@ public class Puzzle : MonoBehaviour
         StartCoroutine(CreateInterval(0.3f));
 
         // 管轄外から表示する
-        int StrNum = PanelCol;
         for (int i = 0; i < PanelShadow.Count; i++)
         {
                 // 見える用のブロック作る
-            var PuzzleBlock = Instantiate(Block, new Vector3(-336 + 48 * (StrNum + i), 337f), Quaternion.identity);
+            var PuzzleBlock = Instantiate(Block, new Vector3(-336 + 48 * (PanelCol + i), 337f), Quaternion.identity);
 
             PuzzleBlock.GetComponent<SpriteRenderer>().sprite = Battle.GetComponent<Battle>().UnitList[NextBlockIndex[i]].GetComponent<CharacterSet>().Block;
             PuzzleBlock.GetComponent<PuzzleBlock>().BlockIndex = NextBlockIndex[i];

@@ -144,9 +144,7 @@ public class Title : MySceneManager
     /// </summary>
     public void TapSelectLanguageBtn(int lang = 0)
     {
-        GameObject _G = GameObject.FindGameObjectWithTag("_GLOBAL");
-
-        _G.GetComponent<_GLOBAL>().Lang = lang;
+        GameObject.FindGameObjectWithTag("_GLOBAL").GetComponent<_GLOBAL>().Lang = lang;
         PlayerPrefs.SetInt("Language", lang);
         if (lang == 0)
         {

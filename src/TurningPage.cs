@@ -16,8 +16,7 @@ public class TurningPage : ObjectControl
     public void Start()
     {
         PageList = new List<GameObject>();
-        Transform Tobj = gameObject.transform;
-        foreach (Transform child in Tobj.transform)
+        foreach (Transform child in transform)
         {
             PageList.Add(child.gameObject);
             child.gameObject.SetActive(false);
