@@ -9,7 +9,7 @@ namespace Host
 {
     public static class Make
     {
-        static readonly Dictionary<string, Sprite> art = new Dictionary<string, Sprite>();
+        static readonly Dictionary<string, Sprite> sprites = new Dictionary<string, Sprite>();
 
         /// <summary>The scene's button sound (BtnAudioSource), which its buttons without a sound of their own play.</summary>
         public static AudioSource ButtonSound;
@@ -17,7 +17,7 @@ namespace Host
         /// <summary>A blank placeholder image named for what it shows.</summary>
         public static Sprite Art(string name)
         {
-            if (!art.TryGetValue(name, out Sprite s)) art[name] = s = new Sprite(name);
+            if (!sprites.TryGetValue(name, out Sprite s)) sprites[name] = s = new Sprite(name);
             return s;
         }
 

@@ -517,25 +517,25 @@ public class Menu : MySceneManager
 		// 文章を設定
 		string url;
 		string text;
-		string getText;
+		string hashTag;
 		// ラングに合わせてテキストを変更
 		if(_GLOBAL.GetComponent<_GLOBAL>().Lang == 0)
 		{
 			url = "http://games.example/tsukumono/";
 			text = "みんなもタワーディフェンス＆落ち物パズルのゲームでオンライン対戦しよう！";
-			getText = "つくもの";
+			hashTag = "つくもの";
 		}
 		else if(_GLOBAL.GetComponent<_GLOBAL>().Lang == 1)
 		{
 			url = "http://games.example/tsukumono/";
 			text = "'Tower defense ＆ Falling puzzle' game 'Tsukumono'.";
-			getText = "Tsukumono";
+			hashTag = "Tsukumono";
 		}
 		else
 		{
 			url = "http://games.example/tsukumono/";
 			text = "与全国的玩家联网对战。塔防＆益智方块结合的新感觉游戏";
-			getText = "付者";
+			hashTag = "付者";
 		}
 		//スタンドアローン・iOS
 		if(_g.GetComponent<_GLOBAL>().Device == 0 || _g.GetComponent<_GLOBAL>().Device == 1)
@@ -544,7 +544,7 @@ public class Menu : MySceneManager
 			string TwitterURL = "https://twitter.com/intent/tweet?text="
 				                    + WWW.EscapeURL(text)
 				                    + "&url=" + WWW.EscapeURL(url)			// アプリのURL
-				                    + "&hashtags=" + WWW.EscapeURL(getText);
+				                    + "&hashtags=" + WWW.EscapeURL(hashTag);
 			//Twitterに渡す
 			Application.OpenURL(TwitterURL);
 
@@ -556,7 +556,7 @@ public class Menu : MySceneManager
 			string TwitterURL = "https://twitter.com/intent/tweet?text="
 				+ WWW.EscapeURL(text)
 				+ "&url=" + WWW.EscapeURL(url)			// アプリのURL
-				+ "&hashtags=" + WWW.EscapeURL(getText);
+				+ "&hashtags=" + WWW.EscapeURL(hashTag);
 
 			// On WebGL the tab is opened through browser JavaScript, so the escaped URL keeps the
 			// text's quotes out of the script.
@@ -571,7 +571,7 @@ public class Menu : MySceneManager
 			string TwitterURL = "https://twitter.com/intent/tweet?text="
 				             + text
 				             + "&url=" + url			// アプリのURL
-				             + "&hashtags=" + getText;
+				             + "&hashtags=" + hashTag;
 			//Twitterに渡す
 			Application.OpenURL(TwitterURL);
 		}

@@ -308,7 +308,7 @@ public class Puzzle : MonoBehaviour
         // プレイヤー側に基礎補正がかかる（基礎パラメータ
         float CLvSuTime = 0f;
         float CLvSPTime = 0f;
-        int CLvCol = 0;
+        int CLvP = 0;
 
         // Story stages override the chosen CPU level: even-numbered stages get fixed levels, and
         // any other story id gets level 2.
@@ -345,7 +345,7 @@ public class Puzzle : MonoBehaviour
         }
 
         // Normal CPU battle (GameMode 1). Each level shifts the CPU's summon interval (CLvSuTime),
-        // SP interval (CLvSPTime) and every CPU probability (CLvCol, in percentage points). It
+        // SP interval (CLvSPTime) and every CPU probability (CLvP, in percentage points). It
         // also sets how many block kinds exist (UnitBMax) and the chain length above which the CPU
         // slows down (CLvChain).
         if(_GLOBAL.GetComponent<_GLOBAL>().GameMode == 1 && OLC == null)
@@ -357,7 +357,7 @@ public class Puzzle : MonoBehaviour
                     // 容易
                     CLvSuTime = 2.5f;
                     CLvSPTime = 1.5f;
-                    CLvCol = -30;
+                    CLvP = -30;
                     Player02.AttackInterval += 2.0f;
                     CPUActCorTime = 3.0f;
                     CPUActTime = 3.0f;
@@ -368,7 +368,7 @@ public class Puzzle : MonoBehaviour
                     // おしえて
                     CLvSuTime = 2.5f;
                     CLvSPTime = 0f;
-                    CLvCol = -30;
+                    CLvP = -30;
                     Player02.AttackInterval += 2.0f;
                     CPUActCorTime = 3.0f;
                     // CPUActTime 0 means the CPU starts acting at once. A positive value is a
@@ -381,7 +381,7 @@ public class Puzzle : MonoBehaviour
                     // 普通
                     CLvSuTime = 1f;
                     CLvSPTime = 0.5f;
-                    CLvCol = -15;
+                    CLvP = -15;
                     Player02.AttackInterval += 1.0f;
                     CPUActCorTime = 3.0f;
                     CPUActTime = 1.0f;
@@ -392,7 +392,7 @@ public class Puzzle : MonoBehaviour
                     // 救えよ
                     CLvSuTime = 0.5f;
                     CLvSPTime = 0.5f;
-                    CLvCol = -10;
+                    CLvP = -10;
                     Player02.AttackInterval += 1.0f;
                     CPUActCorTime = 2.0f;
                     CPUActTime = 1.0f;
@@ -403,7 +403,7 @@ public class Puzzle : MonoBehaviour
                     //  難しい
                     CLvSuTime = 0.5f;
                     CLvSPTime = 0f;
-                    CLvCol = 0;
+                    CLvP = 0;
                     CPUActCorTime = 2.0f;
                     CPUActTime = 1.0f;
                     UnitBMax = 5;
@@ -413,7 +413,7 @@ public class Puzzle : MonoBehaviour
                     //  ガチ
                     CLvSuTime = 0f;
                     CLvSPTime = 0f;
-                    CLvCol = 0;
+                    CLvP = 0;
                     CPUActCorTime = 2.0f;
                     CPUActTime = 1.0f;
                     UnitBMax = 5;
@@ -423,7 +423,7 @@ public class Puzzle : MonoBehaviour
                     //  難しい
                     CLvSuTime = -0.5f;
                     CLvSPTime = 0f;
-                    CLvCol = 0;
+                    CLvP = 0;
                     CPUActCorTime = 0.4f;
                     CPUActTime = 0.0f;
                     UnitBMax = 5;
@@ -433,7 +433,7 @@ public class Puzzle : MonoBehaviour
                     //  さらに難しい
                     CLvSuTime = -1f;
                     CLvSPTime = 0f;
-                    CLvCol = 10;
+                    CLvP = 10;
                     Player02.AttackInterval -= 1.0f;
                     Player02.SE01_Interval -= Player02.SE01_Interval * 0.4f;
                     CPUActCorTime = 0.1f;
@@ -445,7 +445,7 @@ public class Puzzle : MonoBehaviour
                     //  魔王
                     CLvSuTime = - 1 - (CPU.SummonTime-1) * 1 / 3;
                     CLvSPTime = 0f;
-                    CLvCol = 10;
+                    CLvP = 10;
                     Player02.AttackInterval -= 1.0f;
                     Player02.SE01_Interval -= Player02.SE01_Interval * 0.5f;
                     CPUActCorTime = 0.1f;
@@ -459,7 +459,7 @@ public class Puzzle : MonoBehaviour
                     CLvSPTime = 0f;
                     // Levels without a case here only change probabilities: level 6 adds 15 points
                     // and level 7 adds 20, while the summon interval grows by 1.
-                    CLvCol = 5 * (CLv - 3);
+                    CLvP = 5 * (CLv - 3);
                     break;
             }
         }
@@ -478,7 +478,7 @@ public class Puzzle : MonoBehaviour
         
         // Applied once here. For CPU levels, GameMode 2 passes zeros and relies on LevelUpEndless
         // for later increases.
-        ChangeCPULv(CLvSuTime, CLvSPTime, CLvCol);
+        ChangeCPULv(CLvSuTime, CLvSPTime, CLvP);
         
 
         // シェイプの初期化
@@ -1561,7 +1561,7 @@ public class Puzzle : MonoBehaviour
     {
         float CLvSuTime = 0f;
         float CLvSPTime = 0f;
-        int CLvCol = 0;
+        int CLvP = 0;
 
         int LvNum = 0;
         if (MaxChain >= 1000)
@@ -1602,49 +1602,49 @@ public class Puzzle : MonoBehaviour
                     // 一番優しい
                     CLvSuTime = -1;
                     CLvSPTime = 0f;
-                    CLvCol = 20;
+                    CLvP = 20;
                     UnitBMax = 4;
                     // Raising UnitBMax adds a BlockNum slot so that the new block kind can be
                     // counted.
                     BlockNum.Add(0);
                     CPUActCorTime = 3.0f;
-                    ChangeCPULv(CLvSuTime, CLvSPTime, CLvCol);
+                    ChangeCPULv(CLvSuTime, CLvSPTime, CLvP);
                     TimerBG.GetComponent<ChangeImage>().ChangeSpriteImage(EndlessLv);
                     break;
                 case 2:
                     // 簡単
                     CLvSuTime = -1;
                     CLvSPTime = 0f;
-                    CLvCol = 0;
+                    CLvP = 0;
                     UnitBMax = 5;
                     BlockNum.Add(0);
                     CPUActCorTime = 2.0f;
-                    ChangeCPULv(CLvSuTime, CLvSPTime, CLvCol);
+                    ChangeCPULv(CLvSuTime, CLvSPTime, CLvP);
                     TimerBG.GetComponent<ChangeImage>().ChangeSpriteImage(EndlessLv);
                     break;
                 case 3:
                     // 普通に難しい
                     CLvSuTime = 0f;
                     CLvSPTime = 0f;
-                    CLvCol = 10;
+                    CLvP = 10;
                     CPUActCorTime = 2.0f;
-                    ChangeCPULv(CLvSuTime, CLvSPTime, CLvCol);
+                    ChangeCPULv(CLvSuTime, CLvSPTime, CLvP);
                     TimerBG.GetComponent<ChangeImage>().ChangeSpriteImage(EndlessLv);
                     break;
                 case 4:
                     CLvSuTime = -1;
                     CLvSPTime = 0f;
-                    CLvCol = 20;
+                    CLvP = 20;
                     CPUActCorTime = 0.4f;
-                    ChangeCPULv(CLvSuTime, CLvSPTime, CLvCol);
+                    ChangeCPULv(CLvSuTime, CLvSPTime, CLvP);
                     TimerBG.GetComponent<ChangeImage>().ChangeSpriteImage(EndlessLv);
                     break;
                 case 5:
                     CLvSuTime = -0.5f;
                     CLvSPTime = 0f;
-                    CLvCol = 0;
+                    CLvP = 0;
                     CPUActCorTime = 0.2f;
-                    ChangeCPULv(CLvSuTime, CLvSPTime, CLvCol);
+                    ChangeCPULv(CLvSuTime, CLvSPTime, CLvP);
                     TimerBG.GetComponent<ChangeImage>().ChangeSpriteImage(EndlessLv);
                     break;
                 default:
@@ -1907,10 +1907,10 @@ public class Puzzle : MonoBehaviour
         for (int i = 0; i < PanelShadow.Count; i++)
         {
                 // 見える用のブロック作る
-            var PuzzleBlock = Instantiate(Block, new Vector3(-336 + 48 * (PanelCol + i), 337f), Quaternion.identity);
+            var _PuzzleBlock = Instantiate(Block, new Vector3(-336 + 48 * (PanelCol + i), 337f), Quaternion.identity);
 
-            PuzzleBlock.GetComponent<SpriteRenderer>().sprite = Battle.GetComponent<Battle>().UnitList[NextBlockIndex[i]].GetComponent<CharacterSet>().Block;
-            PuzzleBlock.GetComponent<PuzzleBlock>().BlockIndex = NextBlockIndex[i];
+            _PuzzleBlock.GetComponent<SpriteRenderer>().sprite = Battle.GetComponent<Battle>().UnitList[NextBlockIndex[i]].GetComponent<CharacterSet>().Block;
+            _PuzzleBlock.GetComponent<PuzzleBlock>().BlockIndex = NextBlockIndex[i];
 
             // リストに放り込む
             BlockNum[NextBlockIndex[i]] += 1;
@@ -1928,13 +1928,13 @@ public class Puzzle : MonoBehaviour
 
             if (a != 0)
             {
-                PuzzleBlock.GetComponent<PuzzleBlock>().BlockListIdex = a;
-                BlockList[a] = PuzzleBlock;
+                _PuzzleBlock.GetComponent<PuzzleBlock>().BlockListIdex = a;
+                BlockList[a] = _PuzzleBlock;
             }
             else
             {
-                PuzzleBlock.GetComponent<PuzzleBlock>().BlockListIdex = BlockListIndex;
-                BlockList.Add(PuzzleBlock);
+                _PuzzleBlock.GetComponent<PuzzleBlock>().BlockListIdex = BlockListIndex;
+                BlockList.Add(_PuzzleBlock);
                 BlockListIndex += 1;
             }
 

@@ -102,8 +102,8 @@ public class OnlineTests : GameTest
             }
             for (int i = 0; i < 12; i++) a.Send("key Drop Block", "wait 0.4", i % 2 == 0 ? "key Move Block(Right)" : "key Move Block(Left)", "wait 0.4");
             a.Send("wait 2", "look AllUnits");
-            int unit = a.Expect("_Unit(Clone): sprite=", sa, 40);
-            string seen = a.Output.Substring(unit - 40, 40);
+            int afterUnit = a.Expect("_Unit(Clone): sprite=", sa, 40);
+            string seen = a.Output.Substring(afterUnit - 40, 40);
             string name = seen.Substring(seen.LastIndexOf('\n') + 1).Split(':')[0];
             b.Send("look AllUnits");
             b.Expect(name + ": sprite=", sb);
