@@ -144,8 +144,6 @@ public class AnySel : MySceneManager
 				_GLOBAL.GetComponent<_GLOBAL>().Player01Chara = CList[i];
 				LastTapCList01 = button;
 				
-				// Clearing the character and setting FlgRandomP01 defers the real pick to
-				// TapNextBtn on the stage screen.
 				Debug.Log(CList[i].GetComponent<CharacterSet>().AType);
 				
 				P01CharaType.GetComponent<SpriteRenderer>().sprite = P01CharaType.GetComponent<ChangeImage>().DefaultImageList[CList[i].GetComponent<CharacterSet>().AType].Lang[_GLOBAL.GetComponent<_GLOBAL>().Lang];
@@ -196,6 +194,8 @@ public class AnySel : MySceneManager
 				
 				P01Random.SetActive(true);
 					
+				// Clearing the character and setting FlgRandomP01 defers the real pick to
+				// TapNextBtn on the stage screen.
 				_GLOBAL.GetComponent<_GLOBAL>().Player01Chara = null;
 				LastTapCList01 = button;
 				
@@ -272,8 +272,7 @@ public class AnySel : MySceneManager
         ViewStage = Instantiate(SList[SIndex],Stage.transform);
         ViewStage.GetComponent<SpriteRenderer>().sortingLayerName = "Main";
 
-		// This relies on the scene's UnitList having at least as many slots as the stage's
-		// UnitList.
+		// Every slot is set; slots past the end of the stage's UnitList are cleared.
 		for(int i = 0; i < UnitList.Count;i++){
 			UnitList[i].GetComponent<SpriteRenderer>().sprite = i < SList[SIndex].GetComponent<StageSet>().UnitList.Count ? SList[SIndex].GetComponent<StageSet>().UnitList[i].GetComponent<CharacterSet>().SThumbnail2 : null;
 		}
@@ -322,8 +321,8 @@ public class AnySel : MySceneManager
 	}
 	
 	/// <summary>
-	/// Next has three steps. In local two-player mode (GameMode 1) it first moves to player two's
-	/// pick. After that it opens the stage screen. From the stage screen it resolves random picks
+	/// Next has three steps. In an offline CPU battle (GameMode 1) it first moves to the pick for
+	/// player two, the CPU. After that it opens the stage screen. From the stage screen it resolves random picks
 	/// and starts the battle.
 	/// </summary>
 	public void TapNextBtn(){

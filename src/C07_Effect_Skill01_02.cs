@@ -10,7 +10,7 @@ public class C07_Effect_Skill01_02 : AttackEffect
 	}
 
 	/// <summary>
-	/// Must run before the burst can count hits, since FlgActive starts the hit handling.
+	/// Sets the side the burst damages and turns its hit handling on.
 	/// </summary>
 	public void AttackStart(int PTypeA)
 	{

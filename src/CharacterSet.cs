@@ -8,14 +8,13 @@ using UnityEngine.UI;
 //： @brief キャラ設定クラス
 public class CharacterSet : NetworkBehaviour {
     public int CIndex;          //: キャラクターインデックス
-    public int CType;           //：キャラ種別
+    public int CType;           //：キャラ種別（1：プレイヤー　2：味方・敵）
     public Sprite SThumbnail;   //：サムネ表示
     public Sprite SThumbnail2;  //：サムネ表示（ストーリー編集用）
     public Sprite CutIn;        //：カットイン表示
     public Sprite Block;        //：ブロック表示
     public Sprite ZThumbnai;    //：使用中ユニット表示
-    /*  1：プレイヤー　2：味方・敵  */
-    public int PType = 1; //：1:プレイヤー1　2：プレイヤー2
+    public int PType = 1; //：1:プレイヤー1　-1：プレイヤー2
     /*  1：ストップユニット　2：アタックユニット　3：通過ユニット  */
     public int AType;            //：キャラ動作タイプ
     public int MaxHP;            //：HP最大値
@@ -152,14 +151,15 @@ public class CharacterSet : NetworkBehaviour {
                     Balloon = this.Puzzle.GetComponent<Puzzle>().P02Balloon;
                 }
 
-                // PType is 1 or -1 after MoveStartPos, so multiplying the x scale mirrors
+                // PType is 1 or -1 (Battle.PlacePlayer sets it), so multiplying the x scale mirrors
                 // player-two characters to face left.
                 this.gameObject.transform.localScale = new Vector2(gameObject.transform.localScale.x  * PType, gameObject.transform.localScale.y);
             }
             else
             {
                 // Pass-through units (AType 3) start their leap attack at once and are marked
-                // attacking, so FixedUpdate never moves or re-triggers them.
+                // attacking, so FixedUpdate does not move or re-trigger them until a hit clears
+                // IsAttack.
                 if (AType == 3)
                 {
                     IsAttack = true;

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Keeps the view at 16:9 by shrinking the viewport width and centring it.
+/// Keeps the whole 16:9 width in view: on a wider screen the viewport is narrowed and centred; on a
+/// narrower one it spills past both edges and the orthographic size grows to match.
 /// </summary>
 public class MainCamera : MonoBehaviour
 {

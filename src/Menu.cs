@@ -66,8 +66,8 @@ public class Menu : MySceneManager
 
 		verText.text = "ver" + Application.version	+ "     UID:" + PlayerPrefs.GetString("UID");
 
-		// Device 3 is the only value that shows the quit button. The share and ranking code treats
-		// 0/1 as standalone/iOS, 2 as WebGL and anything else as Android.
+		// Device 3 (PC) is the only value that shows the quit button. The share and ranking code
+		// treats 0 and 1 (iOS, Android) alike, 2 as WebGL and anything else (PC) apart.
 		if(_GLOBAL.GetComponent<_GLOBAL>().Device == 3)
 		{
 			Btn_Quit.SetActive(true);
@@ -204,7 +204,7 @@ public class Menu : MySceneManager
 
 
 	/// <summary>
-	/// Story n+1 unlocks at CountStory &gt;= 2n-1: story 2 at 3, story 3 at 5, up to story 7 at 13.
+	/// Story n unlocks at CountStory &gt;= 2n-1: story 2 at 3, story 3 at 5, up to story 7 at 13.
 	/// This method only disables buttons and never re-enables them.
 	/// </summary>
 	public void TapStoryBtn()
@@ -537,7 +537,7 @@ public class Menu : MySceneManager
 			text = "与全国的玩家联网对战。塔防＆益智方块结合的新感觉游戏";
 			hashTag = "付者";
 		}
-		//スタンドアローン・iOS
+		//iOS・Android
 		if(_g.GetComponent<_GLOBAL>().Device == 0 || _g.GetComponent<_GLOBAL>().Device == 1)
 		{
 			//Twitterに渡す文書
@@ -563,7 +563,7 @@ public class Menu : MySceneManager
 			Application.ExternalEval(string.Format("window.open('{0}','_blank')", TwitterURL));
 
 		}
-		//Android
+		//PC
 		else
 		{
 			url = "http://games.example/tsukumono/";
@@ -656,7 +656,7 @@ public class Menu : MySceneManager
 			url = "http://games.example/tsukumono/ranking/index.php?sort=1&lang=2";
 		}
 
-		//スタンドアローン・iOS
+		//iOS・Android
 		if(_g.GetComponent<_GLOBAL>().Device == 0 || _g.GetComponent<_GLOBAL>().Device == 1)
 		{
 			Application.OpenURL(url);
@@ -666,7 +666,7 @@ public class Menu : MySceneManager
 		{
 			Application.ExternalEval(string.Format("window.open('{0}','_blank')", url));
 		}
-		//Android
+		//PC
 		else
 		{
 			Application.OpenURL(url);

@@ -61,7 +61,7 @@ public class Puzzle : MonoBehaviour
     // ブロック3個表示するか
     private bool Flg3Block = true;
 
-    // 次操作するブロックの行
+    // 次操作するブロックの列
     private int SelectPanelCol;
 
     // 次の操作ブロックを表示するパネルの影
@@ -276,8 +276,8 @@ public class Puzzle : MonoBehaviour
                 panel.GetComponent<PuzzleBlockPanel>().PanelCol = j;
                 puzzleBlockPanel.Add(panel.GetComponent<PuzzleBlockPanel>());
                 prevPuzzleBlockPanel.Add(-1);
-                // The top row is made invisible. The analysis and highlight loops stop at
-                // MaxRow-1, so blocks in this row never match.
+                // The top row is made invisible. The analysis and highlight loops start no group
+                // in this row; only a group from the row below reaches into it.
                 if (i == MaxRow-1)
                 {
                     panel.GetComponent<SpriteRenderer>().color = new Color(0f, 0f, 0f, 0f);
@@ -487,7 +487,7 @@ public class Puzzle : MonoBehaviour
         // unset key, gives three blocks.
         if (PlayerPrefs.GetInt("Block3") == 1)
         {
-            // ３コ並び
+            // ２コ並び
             Flg3Block = false;
             Block3_Btn.GetComponent<Image>().sprite = Block3_Btn.GetComponent<ChangeImage>().ImageList[0];
             PlayerPrefs.SetInt("Block3", 1);
@@ -498,7 +498,7 @@ public class Puzzle : MonoBehaviour
         }
         else
         {
-            // 通常２コ並び
+            // 通常３コ並び
             PanelShadow.Add(PanelShadow01);
             PanelShadow.Add(PanelShadow02);
             PanelShadow.Add(PanelShadow03);
@@ -838,7 +838,8 @@ public class Puzzle : MonoBehaviour
             {
                 // The CPU's probabilities accumulate. Each event adds a percentage, and the total
                 // is compared with Random.Range(0, 99), which returns 0..98. On success 100 is
-                // subtracted, so a rate of 150 fires every time and keeps a 50 carry.
+                // subtracted, so a rate of 150 fires every time and its surplus grows by 50 each
+                // time.
                 if (Ptype == -PlayerSide && ListType == 1 && Increa < 0)
                 {
                     Summon_Damage_P += CPU.Summon_Damage_P;
@@ -1225,7 +1226,7 @@ public class Puzzle : MonoBehaviour
                 if (CPU != null)
                 {
                     // CPU reactions to a player clear are scaled by CPUActCor, so rapid clears
-                    // give the CPU little chance. Both rolls run before CPUActCor is zeroed.
+                    // give the CPU little chance. Both chances take CPUActCor before it is zeroed.
                     Summon_PSummon_P += CPU.Summon_PSummon_P * CPUActCor;
                     if (CPU.Summon_PSummon == true && Summon_PSummon_P > UnityEngine.Random.Range(0, 99))
                     {
@@ -2130,8 +2131,9 @@ public class Puzzle : MonoBehaviour
             NowSP = NowP02SP;
         }
 
-        // Online, an affordable local skill is only requested here. It runs when the server echoes
-        // it back with ServerCommand set, and that echo skips the SP check.
+        // Online, an affordable local skill is requested from the server. As side 1 it returns, and
+        // the skill runs when the server echoes it back with ServerCommand set (that echo skips the
+        // SP check); as side -1 it also falls through and runs here.
         if (OLC != null && ServerCommand == false)
         { 
             if (PlayerSide == 1)
@@ -2239,11 +2241,11 @@ public class Puzzle : MonoBehaviour
             }
             StartCoroutine(SkillReload02(-1));
         }
-        // Cooldown lasts for the skill's display start, display time and interval added together.
-        // When it ends, the button lights again if SP still covers the cost.
         Chara.SkillAttack01();
     }
 
+    // Cooldown lasts for the skill's display start, display time and interval added together.
+    // When it ends, the button lights again if SP still covers the cost.
     IEnumerator SkillReload01(int Ptype)
     {
         Character Chara = Player01;

@@ -97,7 +97,7 @@ public class PuzzleBlock : MonoBehaviour
             //! 過去の位置情報を後ろへ送る
             for (int i = PastPosY.Count - 2; i >= 0; i--)
             {
-                //! i番目要素にその前のを読み込む
+                //! i+1番目要素にi番目を送る
                 PastPosY[i + 1] = PastPosY[i];
             }
             //! 今回の位置情報は先頭に書き込み
@@ -129,8 +129,7 @@ public class PuzzleBlock : MonoBehaviour
             {
                 //! 固着したブロックの情報を記録
                 collision.gameObject.GetComponent<PuzzleBlockPanel>().BlockIndex = BlockIndex;
-                // Only a settled block stamps its indices; the stop SE also fires only once, on
-                // the first frame FlgActive drops.
+                // Only a settled block stamps its indices.
                 collision.gameObject.GetComponent<PuzzleBlockPanel>().BlockListIndex = BlockListIdex;
             }
             else

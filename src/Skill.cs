@@ -9,7 +9,7 @@ public class Skill : MonoBehaviour
     public GameObject SSkillEffect_F;
     public GameObject SSkillEffect_B;
     public AudioClip  SSkill_SE;
-    public float SSE_DispStart; //! 何フレーム後に出現させる？
+    public float SSE_DispStart; //! 何秒後に出現させる？
     public float SSE_DispEnd;
     //! スキル
     public GameObject SkillEffect01;
@@ -18,7 +18,7 @@ public class Skill : MonoBehaviour
     /// <summary>
     /// sbyte limits this to -128..127.
     /// </summary>
-    public sbyte      SkillPoint; //! 必殺技を発動させるときもらえるポイント数
-    public float      SE01_DispStart; //! 何フレーム後に出現させる？
+    public sbyte      SkillPoint; //! スキルを使うのに必要なSP
+    public float      SE01_DispStart; //! 何秒後に出現させる？
     public float      SE01_DispTime; //! エフェクトを何秒間出現させたままにしておく？
 }

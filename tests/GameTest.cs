@@ -91,7 +91,7 @@ public abstract class GameTest : IDisposable
         Assert.Equal("Menu", Scene);
     }
 
-    /// <summary>From the menu's local view to character select.</summary>
+    /// <summary>Starts the game and goes through the menu's local view to character select.</summary>
     protected void StartToSelect(string button, string languageButton = null)
     {
         StartToMenu(languageButton);

@@ -94,7 +94,7 @@ public class StoryTests : GameTest
         Assert.Equal("story 3 line 1 (en)", Text("TookText"));
     }
 
-    /// <summary>From the first entry, as if 15 were next, on to the last entry and its next button.</summary>
+    /// <summary>From the first entry, with StoryID 15 so that Next leads to the last entry (16), on to its next button.</summary>
     void ToTheEnd()
     {
         StartStory();

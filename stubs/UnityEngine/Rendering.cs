@@ -41,7 +41,7 @@ namespace UnityEngine
         public RuntimeAnimatorController(string name) { this.name = name; }
     }
 
-    /// <summary>Records the triggers and flags it is given; a copy starts with none.</summary>
+    /// <summary>Records the last trigger and the flags it is given; a copy starts with none.</summary>
     public class Animator : Behaviour
     {
         public RuntimeAnimatorController runtimeAnimatorController;

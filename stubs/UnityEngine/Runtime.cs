@@ -129,7 +129,7 @@ namespace UnityEngine
     public static class Random
     {
         static readonly System.Random random = new System.Random();
-        /// <summary>min excluded max; a range given backwards falls between the two the same way.</summary>
+        /// <summary>Includes min and excludes max; a range given backwards (min &gt; max) gives a value between the two.</summary>
         public static int Range(int min, int max) { return min == max ? min : min + (int)Math.Floor(random.NextDouble() * (max - min)); }
         public static float Range(float min, float max) { return min + (float)random.NextDouble() * (max - min); }
     }
