@@ -16,7 +16,7 @@ public class MainCamera : MonoBehaviour
         float targetAspect = 16.0f / 9.0f;
         // Example: on a 4:3 screen windowAspect is 1.333, scaleHeight is 0.75 and scaleWidth is
         // 1.333.
-        float windowAspect = ((float)Screen.width / (float)Screen.height);
+        float windowAspect = ((float)Screen.width / Screen.height);
         float scaleHeight = windowAspect / targetAspect;
 
         //! (必要であれば)レターボックスを黒で描く

@@ -99,7 +99,7 @@ public class Menu : MySceneManager
 	{
 		// vol is expected on a 0..10 scale: 4 becomes 0.4 and highlights Btn_BGMVolume[2]. Only
 		// even values match a button.
-		float volf = (float)vol/10.0f;
+		float volf = vol/10.0f;
 		_GLOBAL.GetComponent<_GLOBAL>().MaxVolume = volf;
 		PlayerPrefs.SetFloat("VolumeBGM" , volf);
 		_GLOBAL.GetComponent<AudioSource>().volume = volf;
@@ -112,7 +112,7 @@ public class Menu : MySceneManager
 	/// </summary>
 	public void ChangeVolumeSE(int vol)
 	{
-		float volf = (float)vol/10.0f;
+		float volf = vol/10.0f;
 		_GLOBAL.GetComponent<_GLOBAL>().MaxVolumeSE = volf;
 		PlayerPrefs.SetFloat("VolumeSE" , volf);
 		BtnAudioSource.GetComponent<AudioSource>().volume = volf;
@@ -328,7 +328,7 @@ public class Menu : MySceneManager
 				}
 				else
 				{
-					TextGames.text = countGames + "試合（勝率：" + ((float)PlayerPrefs.GetInt("L_WinGame") * 100.0f / (float)countGames ).ToString ("N1") + "%）";
+					TextGames.text = countGames + "試合（勝率：" + (PlayerPrefs.GetInt("L_WinGame") * 100.0f / countGames).ToString ("N1") + "%）";
 					TextGames2.text = "（" + PlayerPrefs.GetInt("L_WinGame") + "勝　" + PlayerPrefs.GetInt("L_LoseGame") + "敗　" + PlayerPrefs.GetInt("L_DrawGame") + "引分）";
 				}
 				TextMax.text = "最高で　" + PlayerPrefs.GetInt("MaxChain_End") + "連鎖した　" + PlayerPrefs.GetInt("CountUnit_End") + "体倒した";
@@ -344,7 +344,7 @@ public class Menu : MySceneManager
 				}
 				else
 				{
-					TextGames.text = countGames + " games（Win Percentage：" + ((float)PlayerPrefs.GetInt("L_WinGame") * 100.0f / (float)countGames ).ToString ("N1") + "%）";
+					TextGames.text = countGames + " games（Win Percentage：" + (PlayerPrefs.GetInt("L_WinGame") * 100.0f / countGames).ToString ("N1") + "%）";
 					TextGames2.text = "（Win : " + PlayerPrefs.GetInt("L_WinGame") + "  Lose : " + PlayerPrefs.GetInt("L_LoseGame") + "  Draw : " + PlayerPrefs.GetInt("L_DrawGame") + "）";
 				}
 				TextMax.text = "MaxChain " + PlayerPrefs.GetInt("MaxChain_End") + "  MaxK.O " + PlayerPrefs.GetInt("CountUnit_End");
@@ -360,21 +360,21 @@ public class Menu : MySceneManager
 				}
 				else
 				{
-					TextGames.text = countGames + " 游戏（胜率：" + ((float)PlayerPrefs.GetInt("L_WinGame") * 100.0f / (float)countGames ).ToString ("N1") + "%）";
+					TextGames.text = countGames + " 游戏（胜率：" + (PlayerPrefs.GetInt("L_WinGame") * 100.0f / countGames).ToString ("N1") + "%）";
 					TextGames2.text = "（" + PlayerPrefs.GetInt("L_WinGame") + "胜利  " + PlayerPrefs.GetInt("L_LoseGame") + "败  " + PlayerPrefs.GetInt("L_DrawGame") + "平局）";
 				}
 				TextMax.text = "MaxChain " + PlayerPrefs.GetInt("MaxChain_End") + "  MaxK.O " + PlayerPrefs.GetInt("CountUnit_End");
 
 			}
 
-			TextUseC01.text = ((float)PlayerPrefs.GetInt("L_UseC01") * 100.0f / (float)countGamesAll ).ToString ("N1") + "%";
-			TextUseC02.text = ((float)PlayerPrefs.GetInt("L_UseC02") * 100.0f / (float)countGamesAll ).ToString ("N1") + "%";
-			TextUseC03.text = ((float)PlayerPrefs.GetInt("L_UseC03") * 100.0f / (float)countGamesAll ).ToString ("N1") + "%";
-			TextUseC04.text = ((float)PlayerPrefs.GetInt("L_UseC04") * 100.0f / (float)countGamesAll ).ToString ("N1") + "%";
-			TextUseC05.text = ((float)PlayerPrefs.GetInt("L_UseC05") * 100.0f / (float)countGamesAll ).ToString ("N1") + "%";
-			TextUseC06.text = ((float)PlayerPrefs.GetInt("L_UseC06") * 100.0f / (float)countGamesAll ).ToString ("N1") + "%";
-			TextUseC07.text = ((float)PlayerPrefs.GetInt("L_UseC07") * 100.0f / (float)countGamesAll ).ToString ("N1") + "%";
-			TextUseC08.text = ((float)PlayerPrefs.GetInt("L_UseC08") * 100.0f / (float)countGamesAll ).ToString ("N1") + "%";
+			TextUseC01.text = (PlayerPrefs.GetInt("L_UseC01") * 100.0f / countGamesAll).ToString ("N1") + "%";
+			TextUseC02.text = (PlayerPrefs.GetInt("L_UseC02") * 100.0f / countGamesAll).ToString ("N1") + "%";
+			TextUseC03.text = (PlayerPrefs.GetInt("L_UseC03") * 100.0f / countGamesAll).ToString ("N1") + "%";
+			TextUseC04.text = (PlayerPrefs.GetInt("L_UseC04") * 100.0f / countGamesAll).ToString ("N1") + "%";
+			TextUseC05.text = (PlayerPrefs.GetInt("L_UseC05") * 100.0f / countGamesAll).ToString ("N1") + "%";
+			TextUseC06.text = (PlayerPrefs.GetInt("L_UseC06") * 100.0f / countGamesAll).ToString ("N1") + "%";
+			TextUseC07.text = (PlayerPrefs.GetInt("L_UseC07") * 100.0f / countGamesAll).ToString ("N1") + "%";
+			TextUseC08.text = (PlayerPrefs.GetInt("L_UseC08") * 100.0f / countGamesAll).ToString ("N1") + "%";
 		}
 		ViewKOs.GetComponent<ObjectControl> ().FadeIn (ViewKOs, 0.1f);
 	}
@@ -434,33 +434,33 @@ public class Menu : MySceneManager
 
 			if(_GLOBAL.GetComponent<_GLOBAL>().Lang == 0)
 			{
-				TextGames.text = countGames + "試合（勝率：" + ((float)PlayerPrefs.GetInt("WinGame") * 100.0f / (float)countGames ).ToString ("N1") + "%）";
+				TextGames.text = countGames + "試合（勝率：" + (PlayerPrefs.GetInt("WinGame") * 100.0f / countGames).ToString ("N1") + "%）";
 				TextGames2.text = "（" + PlayerPrefs.GetInt("WinGame") + "勝　" + PlayerPrefs.GetInt("LoseGame") + "敗　" + PlayerPrefs.GetInt("DrawGame") + "引分）";
 				TextMax.text = PlayerPrefs.GetInt("MaxWin") + "連勝　" + PlayerPrefs.GetInt("MaxChain") + "連鎖";
 			}
 			else if(_GLOBAL.GetComponent<_GLOBAL>().Lang == 1)
 			{
-				TextGames.text = countGames + " games（Win Percentage：" + ((float)PlayerPrefs.GetInt("WinGame") * 100.0f / (float)countGames ).ToString ("N1") + "%）";
+				TextGames.text = countGames + " games（Win Percentage：" + (PlayerPrefs.GetInt("WinGame") * 100.0f / countGames).ToString ("N1") + "%）";
 				TextGames2.text = "（Win : " + PlayerPrefs.GetInt("WinGame") + "  Lose : " + PlayerPrefs.GetInt("LoseGame") + "  Draw : " + PlayerPrefs.GetInt("DrawGame") + "）";
 				TextMax.text = "Winning streak " + PlayerPrefs.GetInt("MaxWin") + "  Chain " + PlayerPrefs.GetInt("MaxChain");
 			}
 			else
 			{
-				TextGames.text = countGames + " 游戏（胜率：" + ((float)PlayerPrefs.GetInt("WinGame") * 100.0f / (float)countGames ).ToString ("N1") + "%）";
+				TextGames.text = countGames + " 游戏（胜率：" + (PlayerPrefs.GetInt("WinGame") * 100.0f / countGames).ToString ("N1") + "%）";
 				TextGames2.text = "（" + PlayerPrefs.GetInt("WinGame") + "胜利  " + PlayerPrefs.GetInt("LoseGame") + "败  " + PlayerPrefs.GetInt("DrawGame") + "平局）";
 				TextMax.text = "连胜：" + PlayerPrefs.GetInt("MaxWin") + "  Chain：" + PlayerPrefs.GetInt("MaxChain");
 			}
 
 			// Online character-use shares divide by the same countGames as the win rate, unlike
 			// the local view.
-			TextUseC01.text = ((float)PlayerPrefs.GetInt("UseC01") * 100.0f / (float)countGames ).ToString("N1") + "%";
-			TextUseC02.text = ((float)PlayerPrefs.GetInt("UseC02") * 100.0f / (float)countGames ).ToString ("N1") + "%";
-			TextUseC03.text = ((float)PlayerPrefs.GetInt("UseC03") * 100.0f / (float)countGames ).ToString ("N1") + "%";
-			TextUseC04.text = ((float)PlayerPrefs.GetInt("UseC04") * 100.0f / (float)countGames ).ToString ("N1") + "%";
-			TextUseC05.text = ((float)PlayerPrefs.GetInt("UseC05") * 100.0f / (float)countGames ).ToString ("N1") + "%";
-			TextUseC06.text = ((float)PlayerPrefs.GetInt("UseC06") * 100.0f / (float)countGames ).ToString ("N1") + "%";
-			TextUseC07.text = ((float)PlayerPrefs.GetInt("UseC07") * 100.0f / (float)countGames ).ToString ("N1") + "%";
-			TextUseC08.text = ((float)PlayerPrefs.GetInt("UseC08") * 100.0f / (float)countGames ).ToString ("N1") + "%";
+			TextUseC01.text = (PlayerPrefs.GetInt("UseC01") * 100.0f / countGames).ToString("N1") + "%";
+			TextUseC02.text = (PlayerPrefs.GetInt("UseC02") * 100.0f / countGames).ToString ("N1") + "%";
+			TextUseC03.text = (PlayerPrefs.GetInt("UseC03") * 100.0f / countGames).ToString ("N1") + "%";
+			TextUseC04.text = (PlayerPrefs.GetInt("UseC04") * 100.0f / countGames).ToString ("N1") + "%";
+			TextUseC05.text = (PlayerPrefs.GetInt("UseC05") * 100.0f / countGames).ToString ("N1") + "%";
+			TextUseC06.text = (PlayerPrefs.GetInt("UseC06") * 100.0f / countGames).ToString ("N1") + "%";
+			TextUseC07.text = (PlayerPrefs.GetInt("UseC07") * 100.0f / countGames).ToString ("N1") + "%";
+			TextUseC08.text = (PlayerPrefs.GetInt("UseC08") * 100.0f / countGames).ToString ("N1") + "%";
 		}
 		ViewKOs.GetComponent<ObjectControl> ().FadeIn (ViewKOs, 0.1f);
 	}

@@ -983,8 +983,8 @@ public class Puzzle : MonoBehaviour
                 // reactions and its summon timer run at half rate.
                 if (Chain > CLvChain)
                 {
-                    CPUActCor = CPUActCor * ((float)CLvChain / (float)Chain);
-                    TimeElapsed_Summon += Time.deltaTime * ((float)CLvChain / (float)Chain);
+                    CPUActCor = CPUActCor * ((float)CLvChain / Chain);
+                    TimeElapsed_Summon += Time.deltaTime * ((float)CLvChain / Chain);
                 }
                 else
                 {
