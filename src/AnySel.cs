@@ -322,8 +322,8 @@ public class AnySel : MySceneManager
 	
 	/// <summary>
 	/// Next has three steps. In an offline CPU battle (GameMode 1) it first moves to the pick for
-	/// player two, the CPU. After that it opens the stage screen. From the stage screen it resolves random picks
-	/// and starts the battle.
+	/// player two, the CPU. After that it opens the stage screen. From the stage screen it resolves
+	/// random picks and starts the battle.
 	/// </summary>
 	public void TapNextBtn(){
 		if(ViewCharacterSelect.activeSelf == true){
