@@ -111,7 +111,7 @@ namespace Host
             c.SE01_Interval = 1f;
             if (ctype == 2 && atype == 2)
             {
-                c.AttackEffect01 = Effect("C" + number + "_Effect_Attack01", System.Type.GetType("C" + number + "_Effect_Attack01, Assembly-CSharp"), 1, 1, new Vector2(40, 20), new Vector2(30, 30));
+                c.AttackEffect01 = Effect("C" + number + "_Effect_Attack01", System.Type.GetType("C" + number + "_Effect_Attack01, Assembly-CSharp"), 1, 1, new Vector2(40, 0), new Vector2(30, 30));
                 c.AE01_DispTime = 3f;
             }
             else
