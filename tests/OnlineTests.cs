@@ -140,8 +140,9 @@ public class OnlineTests : GameTest
             ToOnlineView(b);
             gone.Send("tap Btn_RandomMatch");
             WaitForServer("/host?id=");
+            string id = Output.ToString().Split("/host?id=")[1].Split(' ')[0];
             gone.Quit();
-            WaitForServer("closed, its host has left");
+            WaitForServer("match " + id + " closed");
             a.Send("tap Btn_RandomMatch", "wait 1", "look NetworkMessText");
             a.Expect("text=\"Waiting for an opponent...\"");
             b.Send("tap Btn_RandomMatch");
